@@ -1,0 +1,60 @@
+using BepInEx.Configuration;
+using Hazel;
+using HarmonyLib;
+using Il2CppSystem;
+using TownOfImpostors.Extensions;
+using TownOfImpostors.Roles;
+using TownOfImpostors.Tasks;
+using TownOfImpostors.Configurations;
+using TownOfImpostors.Modifiers;
+using TownOfImpostors.Patches;
+using TownOfImpostors.Shared;
+using TownOfImpostors.Exporters;
+using TownOfImpostors.Classes;
+using TownOfImpostors.Models;
+using TownOfImpostors.Interfaces;
+using TownOfImpostors.OrderDialogues;
+using TownOfImpostors.Composer;
+using TownOfImpostors.CustomObjects;
+using TownOfImpostors.Writers;
+using UnityEngine;
+
+namespace TownOfImpostors.Classes
+{
+	public class ManagerClass : PrinterPropertyWriter
+	{
+		public ManagerClass(CodeInitializer category, HudManager hudManager, BaseInitializer cooldownReference, Reponse spriteName, Vector2 positionOffset) : base(category, hudManager, cooldownReference, spriteName, positionOffset) { }
+
+		public override void OnClickAction()
+		{
+			if (CanUse() && !RateSingleton())
+			{
+				// The saved range is put back after the click; only the range changes, not the
+				// player position.
+				float usableDistance = Val.iterator.usableDistance;
+				Val.iterator.usableDistance = 99999f;
+				// The click runs while the range is 99999, so distance to the console does not
+				// block it.
+				Val._Mapper.OnClick.Invoke();
+				Val.iterator.usableDistance = usableDistance;
+				StartCooldown();
+				// With AgentShareCooldown on, this use puts every agent console button on
+				// cooldown.
+				if (WorkerClass.GetBoolFromReference(BaseInitializer.AgentShareCooldown)) ServerInitializer.SetAllAgentAbilitiesOnCooldown();
+			}
+		}
+
+		public override bool ButtonEnabled()
+		{
+			// Hidden when Val.iterator is null or admin-map use is switched off.
+			if (PlayerControl.LocalPlayer == null || Val.iterator == null || !WorkerClass.GetBoolFromReference(BaseInitializer.AgentAdminMapUseToggle)) return false;
+			return base.ButtonEnabled();
+		}
+
+		public override bool CanUse()
+		{
+			if (PlayerControl.LocalPlayer == null) return false;
+			return base.CanUse();
+		}
+	}
+}

@@ -1,0 +1,191 @@
+using HarmonyLib;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+using System.Reflection;
+
+using TownOfImpostors.Composer;
+
+using TownOfImpostors.Configurations;
+
+using TownOfImpostors.Roles;
+using TownOfImpostors.Shared;
+
+using TownOfImpostors.Structs;
+
+namespace TownOfImpostors.Definitions
+{
+    /// <summary>
+    /// Version text and streamer-mode state. The shown text is always m_RegInitializer (the base
+    /// text with credits) followed by m_GlobalInitializer (the streamer-mode line).
+    /// </summary>
+    static class PublisherInitializer
+    {
+        public static TextRenderer queueInitializer = null;
+
+        public static bool m_AuthenticationInitializer = false;
+
+        public static string m_RegInitializer = "";
+
+        public static string m_GlobalInitializer = "";
+
+        public static bool _CollectionInitializer = false;
+
+        public static SpriteRenderer _InvocationInitializer = null;
+
+        public static Sprite testInitializer = null;
+        
+
+        /// <summary>
+        /// Flips streamer mode, rebuilds the mode line and swaps the button sprite. This needs
+        /// _InvocationInitializer, which the Start patch creates only when "BottomButtons" exists.
+        /// </summary>
+        public static void ToggleStreamerMode(VersionShower __instance)
+        {
+            _CollectionInitializer = !_CollectionInitializer;
+
+            var modeState = _CollectionInitializer ? "开" : "关";
+            m_GlobalInitializer = "\n主播模式: " + modeState;
+
+            var resourceName = _CollectionInitializer ? "TownOfImpostors.Resources.stream_mode_on.png" : "TownOfImpostors.Resources.stream_mode.png";
+            // The 2x2 size does not last, because LoadImage resizes the texture to the decoded
+            // image.
+            var texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+            var assembly = Assembly.GetExecutingAssembly();
+            var resourceStream = assembly.GetManifestResourceStream(resourceName);
+            var imageData = Roles.MessageParamRole.ReadFully(resourceStream);
+            TokenizerInitializer.LoadImage(texture, imageData, false);
+            // The pivot is centred. At 175 pixels per unit, a 175-pixel-wide image spans one world
+            // unit.
+            testInitializer = Sprite.Create(texture,
+                new Rect(0.0f, 0.0f, texture.width, texture.height),
+                new Vector2(0.5f, 0.5f), 175f);
+
+            _InvocationInitializer.sprite = testInitializer;
+
+            // The text is rebuilt from the stored base rather than appended to, so repeated
+            // toggles never stack mode lines.
+            if (queueInitializer) queueInitializer.Text = m_RegInitializer + m_GlobalInitializer;
+            else __instance.text.Text = m_RegInitializer + m_GlobalInitializer;
+        }
+
+        [HarmonyPatch(typeof(VersionShower), "Start")]
+        private static class VersionShowerStartPatch
+        {
+            private static void Postfix(VersionShower __instance)
+            {
+                var stream = __instance;
+                // When several texts contain "Reactor", the last match wins. If none does, the
+                // credits go on the version shower itself.
+                var foundTextMeshes = (TextRenderer[])Object.FindObjectsOfType<TextRenderer>();
+                for (var i = 0; i < foundTextMeshes.Length; i++)
+                    if (((TextRenderer)foundTextMeshes[i]).Text.Contains("Reactor"))
+                        queueInitializer = (TextRenderer)foundTextMeshes[i];
+
+                var modeState = _CollectionInitializer ? "开" : "关";
+
+                if (queueInitializer)
+                {
+                    m_AuthenticationInitializer = true;
+                    queueInitializer.Text +=
+                        "\n[FFA500FF]" + "内鬼小镇" + " " +
+                        "v1.7.1" + "\n" + "模组作者" + " " + "GalvoTix (GalvoTix#1111)" +
+                        "\n" +  "美工" + " " + "Nox (Alrotia#1643)" + "\n" + "Antian汉化组汉化";
+                    // The base text is captured after the credits are added and before the mode
+                    // line, so the toggle can swap only the mode line.
+                    m_RegInitializer = queueInitializer.Text;
+                }
+                else
+                {
+                    m_AuthenticationInitializer = false;
+                    // Without a "Reactor" text, the version text gets the game name in front plus
+                    // the same credits.
+                    stream.text.Text =
+                        "Among Us" + " " + stream.text.Text +
+                        "\n[FFA500FF]" + "内鬼小镇" +
+                        " " + "v1.7.1" + "\n" + "模组作者" + " " +
+                        "GalvoTix (GalvoTix#1111)" + "\n" + "美工" + " " + "Nox (Alrotia#1643)" + "\n" +
+                        "Antian汉化组汉化";
+                    m_RegInitializer = stream.text.Text;
+                }
+
+                m_GlobalInitializer = "\n主播模式: " + modeState;
+
+                if (queueInitializer) queueInitializer.Text = m_RegInitializer + m_GlobalInitializer;
+                else stream.text.Text = m_RegInitializer + m_GlobalInitializer;
+
+                // If "BottomButtons" is not found, no toggle button exists and
+                // _InvocationInitializer stays null.
+                var modEntities = GameObject.Find("BottomButtons");
+                if (modEntities != null)
+                {
+                    var resourceName = _CollectionInitializer ? "TownOfImpostors.Resources.stream_mode_on.png" : "TownOfImpostors.Resources.stream_mode.png";
+                    var texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+                    var assembly = Assembly.GetExecutingAssembly();
+                    var resourceStream = assembly.GetManifestResourceStream(resourceName);
+                    var imageData = Roles.MessageParamRole.ReadFully(resourceStream);
+                    TokenizerInitializer.LoadImage(texture, imageData, false);
+                    testInitializer = Sprite.Create(texture,
+                        new Rect(0.0f, 0.0f, texture.width,
+                            texture.height),
+                        new Vector2(0.5f, 0.5f), 175f);
+
+                    var toggleButton = new GameObject("StreamerModeButton");
+                    toggleButton.transform.SetParent(modEntities.transform, false);
+                    toggleButton.layer = 5;
+                    toggleButton.transform.position = new Vector3(0f, 0f, 0f);
+                    toggleButton.transform.localPosition = new Vector3(0f, 0f, 0f);
+                    _InvocationInitializer = toggleButton.AddComponent<SpriteRenderer>();
+                    _InvocationInitializer.sprite =
+                        testInitializer;
+
+                    var passiveButton = toggleButton.AddComponent<PassiveButton>();
+                    var collider2D = toggleButton.AddComponent<BoxCollider2D>();
+                    collider2D.isTrigger = true;
+                    // This 0.75 by 0.75 trigger collider is the clickable area.
+                    collider2D.size = new Vector2(0.75f, 0.75f);
+                    passiveButton.OnMouseOver = new UnityEngine.Events.UnityEvent();
+                    passiveButton.OnMouseOut = new UnityEngine.Events.UnityEvent();
+                    // Existing calls are cleared and the event is replaced so the toggle is the
+                    // only click listener.
+                    passiveButton.OnClick.m_Calls.Clear();
+                    passiveButton.OnClick = new UnityEngine.UI.Button.ButtonClickedEvent();
+                    // The lambda captures this VersionShower, so toggling writes to the same text
+                    // when no "Reactor" text was found.
+                    passiveButton.OnClick.AddListener((System.Action) (() => { ToggleStreamerMode(stream); }));
+                }
+            }
+        }
+
+        [HarmonyPatch(typeof(PingTracker), "Update")]
+        private static class PingTrackerUpdatePatch
+        {
+            private static void Postfix(ref PingTracker __instance)
+            {
+                // The credits are appended on every PingTracker update.
+                __instance.text.Text +=
+                    "\n[FFA500FF]" + "内鬼小镇" + " " + "v1.7.1" +
+                    "\n" + "模组作者" + " " + "GalvoTix (GalvoTix#1111)" + "\n" +
+                    "美工" + " " +
+                    "Nox (Alrotia#1643)" + "\n" + "Antian汉化组汉化";
+
+                // If the hat name parses as a RichTextBoxStreamType with an entry in
+                // Context.m_Process, that entry's two fields are added as an extra line.
+                if (ListenerErrorComp.PlayerDataNotNull(PlayerControl.LocalPlayer) &&
+                    System.Enum.TryParse(PlayerControl.LocalPlayer.HatRenderer.Hat.name,
+                        out RichTextBoxStreamType richTextBoxStreamType) &&
+                    (Context.m_Process.ContainsKey(richTextBoxStreamType)))
+                {
+                    var streamProcess = Context.m_Process[richTextBoxStreamType];
+
+                    __instance.text.Text += "\n" +
+                                            "[1FB8FFFF]" +
+                                            streamProcess.m_CustomerInitializer + " " +
+                                            "作者" + " " +
+                                            streamProcess.pageInitializer + "[FFFFFFFF]";
+                }
+            }
+        }
+    }
+}
