@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.UI and UnityEngine.Events as the plug-in calls them: the button
+// click event that a PassiveButton invokes and the listeners added to it.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        private readonly List<UnityAction> m_Listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) => m_Listeners.Add(call);
+        public void AddListener(System.Action call) => m_Listeners.Add(new UnityAction(call));
+        public void RemoveAllListeners() => m_Listeners.Clear();
+        public int GetPersistentEventCount() => 0;
+        public void Invoke() { foreach (UnityAction call in m_Listeners.ToArray()) call(); }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Button
+    {
+        public class ButtonClickedEvent : Events.UnityEvent { }
+    }
+}
+
+namespace BepInEx.IL2CPP.Utils
+{
+    // Extension helpers of the IL2CPP host; imported by the plug-in, nothing is called.
+    public static class MonoBehaviourExtensions { }
+}
