@@ -172,7 +172,7 @@ namespace TownOfImpostors.Classes
         /// Returns the table default for a reference, not any value changed later. It returns the
         /// first matching row, so if a reference appears twice the later row is ignored.
         /// </summary>
-        public static byte GetValueFromReference(BaseInitializer reference)
+        public static byte GetValueFromReference(this BaseInitializer reference)
         {
             // Linear scan over the whole table on each call, comparing references with ==.
             for (var i = 0; i < factoryInitializer.Length; i++)
@@ -187,7 +187,7 @@ namespace TownOfImpostors.Classes
         /// True only when the default is exactly 1. A chance row defaulting to 100, such as
         /// LoversModifierChance, reads as false, so use this only on IL rows.
         /// </summary>
-        public static bool GetBoolFromReference(BaseInitializer reference)
+        public static bool GetBoolFromReference(this BaseInitializer reference)
         {
             for (var i = 0; i < factoryInitializer.Length; i++)
                 if (factoryInitializer[i]._ConnectionOrder == reference)

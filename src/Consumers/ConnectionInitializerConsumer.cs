@@ -114,7 +114,7 @@ namespace TownOfImpostors.Consumers
             /// distance &lt;= UsableDistance. Example: distance 1.2 with UsableDistance 0.6 gives
             /// couldUse true, canUse false, __result 1.2.
             /// </summary>
-            public static bool Prefix(Vent __instance, ref float __result, [HarmonyArgument(0)] GameData.PlayerInfo playerInfo, [HarmonyArgument(1)] out bool canUse, [HarmonyArgument(2)] out bool couldUse)
+            public static bool Prefix(Vent __instance, ref float __result, [HarmonyArgument(0)] GameData.OFKOJOKOOAK playerInfo, [HarmonyArgument(1)] out bool canUse, [HarmonyArgument(2)] out bool couldUse)
             {
                 canUse = false;
                 couldUse = false;

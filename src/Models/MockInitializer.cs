@@ -28,7 +28,7 @@ namespace TownOfImpostors.Models
         {
             if ((PlayerControl.LocalPlayer != null) && (__instance.PlayerId == PlayerControl.LocalPlayer.PlayerId))
             {
-                if (IsJester(PlayerControl.LocalPlayer.PlayerId) || IsArsonist(PlayerControl.LocalPlayer.PlayerId))
+                if (AttrClass.IsJester(PlayerControl.LocalPlayer.PlayerId) || AttrClass.IsArsonist(PlayerControl.LocalPlayer.PlayerId))
                 {
                     ImportantTextTask importantTextTask = new GameObject("FakeTasks").AddComponent<ImportantTextTask>();
                     PlayerTask playerTask = importantTextTask;
@@ -54,7 +54,7 @@ namespace TownOfImpostors.Models
                     }
                 }
 
-                if ((m_Interpreter[ImageOrientation.lover].identifierOrder.Count == 2) && IsLover(PlayerControl.LocalPlayer.PlayerId))
+                if ((m_Interpreter[ImageOrientation.lover].identifierOrder.Count == 2) && AttrClass.IsLover(PlayerControl.LocalPlayer.PlayerId))
                 {
                     ImportantTextTask importantTextTask2 = new GameObject("LoverDescription").AddComponent<ImportantTextTask>();
                     PlayerTask playerTask = importantTextTask2;
@@ -219,7 +219,7 @@ namespace TownOfImpostors.Models
         {
             public static bool Prefix(PlayerControl __instance, [HarmonyArgument(0)] PlayerControl victim)
             {
-                if (IsSheriff(__instance.PlayerId))
+                if (AttrClass.IsSheriff(__instance.PlayerId))
                 {
                     ListenerErrorComp.SetImpostor(__instance, true);
 
@@ -234,9 +234,9 @@ namespace TownOfImpostors.Models
 
             public static void Postfix(PlayerControl __instance, [HarmonyArgument(0)] PlayerControl victim)
             {
-                if (IsSheriff(__instance.PlayerId))
+                if (AttrClass.IsSheriff(__instance.PlayerId))
                 {
-                    ListenerErrorComp.SetImpostor(__instance, is_impostor: false);
+                    ListenerErrorComp.SetImpostor(__instance, value: false);
                 }
 
                 if (WorkerClass.GetBoolFromReference(BaseInitializer.KillersLeaveBloodyPrints))
@@ -372,7 +372,7 @@ namespace TownOfImpostors.Models
         {
             public static void Postfix(PlayerControl __instance)
             {
-                if (__instance != null && __instance.myTasks != null && ListenerErrorComp.PlayerDataNotNull(PlayerControl.LocalPlayer) && IsInformant(__instance.PlayerId))
+                if (__instance != null && __instance.myTasks != null && ListenerErrorComp.PlayerDataNotNull(PlayerControl.LocalPlayer) && AttrClass.IsInformant(__instance.PlayerId))
                 {
                     int count = 0;
                     for (int i = 0; i < __instance.myTasks.Count; i++)

@@ -48,6 +48,12 @@ namespace TownOfImpostors.Models
             }
         }
 
+        private static PlayerControl GetClosestPlayerInKillRange()
+        {
+            PlayerControl closest = Roles.MessageParamRole.GetClosestPlayer(PlayerControl.LocalPlayer, true);
+            return closest != null && Roles.MessageParamRole.GetTrueDistBetweenPlayers(closest, PlayerControl.LocalPlayer) <= SingletonInitializerClass.GetKillDistanceSetting() ? closest : null;
+        }
+
         public static Dictionary<int, IteratorOrder> m_ParameterInitializer =
             new Dictionary<int, IteratorOrder>();
 
@@ -120,8 +126,20 @@ namespace TownOfImpostors.Models
                 if (ListenerErrorComp.PlayerDataNotNull(PlayerControl.LocalPlayer))
                 {
                     _MappingInitializer = __instance.KillButton;
+                    // An impostor's kill button may also target a decoy, and with friendly fire the
+                    // closest player in kill range when that player is an impostor.
+                    if (_MappingInitializer != null && ListenerErrorComp.IsImpostor(PlayerControl.LocalPlayer))
+                    {
+                        FieldOrderTask.CheckDecoyTargets();
+                        MockInitializer.systemInitializer = WorkerClass.GetBoolFromReference(BaseInitializer.ImpostorsCanKillEachOther) ? GetClosestPlayerInKillRange() : null;
+                        if (MockInitializer.systemInitializer != null && !ListenerErrorComp.IsImpostor(MockInitializer.systemInitializer)) MockInitializer.systemInitializer = null;
+                    }
                     if (_MappingInitializer != null && AttrClass.IsSheriff(PlayerControl.LocalPlayer.PlayerId))
                     {
+                        // The sheriff's target is the closest living player within kill range.
+                        Shared.Proc.m_SingletonInitializer = GetClosestPlayerInKillRange();
+                        _MappingInitializer.SetTarget(Shared.Proc.m_SingletonInitializer);
+
                         // The sheriff's cooldown shows the remaining timer against the configured
                         // maximum.
                         _MappingInitializer.SetCoolDown(Shared.Proc.SheriffKillTimer(),

@@ -9,6 +9,7 @@ using TownOfImpostors.Models;
 using TownOfImpostors.Writers;
 using TownOfImpostors.Shared;
 using TownOfImpostors.Roles;
+using TaskTypes = CBFIAGIGOFA;
 
 namespace TownOfImpostors.Properties
 {

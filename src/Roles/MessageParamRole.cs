@@ -90,13 +90,14 @@ namespace TownOfImpostors.Roles
             "Objects"
         });
 
-        public static List<CBFIAGIGOFA> VoteAffectingRoles = new List<CBFIAGIGOFA>()
+        public static List<CBFIAGIGOFA> _FacadeInitializer = new List<CBFIAGIGOFA>()
         {
-            CBFIAGIGOFA.Imitator,
-            CBFIAGIGOFA.Dictator,
-            CBFIAGIGOFA.Prosecutor,
-            CBFIAGIGOFA.FormerDictator,
-            CBFIAGIGOFA.Tiebreaker
+            CBFIAGIGOFA.ResetReactor,
+            CBFIAGIGOFA.FixLights,
+            CBFIAGIGOFA.FixComms,
+            CBFIAGIGOFA.RestoreOxy,
+            CBFIAGIGOFA.ResetSeismic,
+            CBFIAGIGOFA.StopCharles
             
         };
 
@@ -261,7 +262,7 @@ namespace TownOfImpostors.Roles
         /// <summary>
         /// Linear scan that returns the first match, or null.
         /// </summary>
-        public static PlayerControl GetPlayerById(byte id)
+        public static PlayerControl GetPlayerById(this byte id)
         {
             for (int i = 0; i < PlayerControl.AllPlayerControls.Count; i++)
                 if (PlayerControl.AllPlayerControls[i].PlayerId == id)
@@ -288,7 +289,7 @@ namespace TownOfImpostors.Roles
         /// <param name="refPlayer">The reference player to check</param>
         /// <param name="raycastObjects">whether to use raycasting or not</param>
         /// <returns>The closest vent</returns>
-        public static Vent GetClosestVent(PlayerControl refPlayer, bool raycastObjects)
+        public static Vent GetClosestVent(this PlayerControl refPlayer, bool raycastObjects = false)
         {
             // Every vent is a candidate, whoever is using it. Returns null if the scene has no
             // vents.

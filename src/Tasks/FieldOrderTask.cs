@@ -370,8 +370,8 @@ namespace TownOfImpostors.Tasks
 
         /// <summary>
         /// Casts in 2D from refPlayer toward targetPlayer over the distance between them, against
-        /// MessageParamRole.m_ListInitializer. z is dropped. Returns false when either player is
-        /// null.
+        /// MessageParamRole.ShipAndObjectsLayerMask. z is dropped. Returns false when either player
+        /// is null.
         /// </summary>
         public static bool AnyObjectsBetween(PlayerControl refPlayer, PlayerControl targetPlayer)
         {
@@ -380,7 +380,7 @@ namespace TownOfImpostors.Tasks
                 Vector2 vector = refPlayer.transform.position;
                 Vector2 vector2 = new Vector2(targetPlayer.transform.position.x, targetPlayer.transform.position.y) - vector;
                 float magnitude = vector2.magnitude;
-                return IEPBCHBGDOA.HKFKKEKGLHF(vector, vector2.normalized, magnitude, MessageParamRole.m_ListInitializer);
+                return IEPBCHBGDOA.HKFKKEKGLHF(vector, vector2.normalized, magnitude, MessageParamRole.ShipAndObjectsLayerMask);
             }
             return false;
         }

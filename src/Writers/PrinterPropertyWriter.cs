@@ -34,6 +34,15 @@ namespace TownOfImpostors.Writers
         /// This is true while cooldown time remains.
         /// </summary>
         public bool RateSingleton() { return _InterpreterInitializer > 0; }
+        /// <summary>
+        /// Base use check: a living local player and no meeting or exile. The cooldown is not
+        /// part of it; callers test RateSingleton separately.
+        /// </summary>
+        public virtual bool CanUse()
+        {
+            return ListenerErrorComp.PlayerDataNotNull(PlayerControl.LocalPlayer) && !ListenerErrorComp.IsDead(PlayerControl.LocalPlayer) &&
+                (MeetingHud.Instance == null) && (ExileController.Instance == null);
+        }
         public bool stubInitializer = false;
         public System.Action m_ProductInitializer = null;
         public bool m_InterceptorInitializer = false;
