@@ -8,12 +8,13 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        private readonly List<UnityAction> m_Listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) => m_Listeners.Add(call);
-        public void AddListener(System.Action call) => m_Listeners.Add(new UnityAction(call));
-        public void RemoveAllListeners() => m_Listeners.Clear();
+        // The listeners (the engine keeps its invocable calls under this name).
+        public readonly List<UnityAction> m_Calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => m_Calls.Add(call);
+        public void AddListener(System.Action call) => m_Calls.Add(new UnityAction(call));
+        public void RemoveAllListeners() => m_Calls.Clear();
         public int GetPersistentEventCount() => 0;
-        public void Invoke() { foreach (UnityAction call in m_Listeners.ToArray()) call(); }
+        public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
     }
 }
 
