@@ -73,12 +73,23 @@ namespace TownOfImpostors.Example
             => WorkerClass.factoryInitializer.First(row => row._ConnectionOrder == option).m_ExporterOrder = value;
 
         /// <summary>
-        /// The host deals the impostors (the plug-in deals its roles on top), every player gets two
-        /// tasks, and the ship starts: vents, the med scanner, the security consoles and the gas can.
+        /// The host deals the impostors (the plug-in deals its roles on top), then the match starts.
         /// </summary>
         public static void StartMatch(params int[] impostors)
         {
-            PlayerControl.LocalPlayer.RpcSetInfected(impostors.Select(i => Players[i].JCLEEAHKPKG).ToArray());
+            DealImpostors(impostors);
+            StartShip();
+        }
+
+        public static void DealImpostors(params int[] impostors)
+            => PlayerControl.LocalPlayer.RpcSetInfected(impostors.Select(i => Players[i].JCLEEAHKPKG).ToArray());
+
+        /// <summary>
+        /// Every player gets two tasks, and the ship starts: vents, the med scanner, the security
+        /// consoles and the gas can.
+        /// </summary>
+        public static void StartShip()
+        {
             foreach (PlayerControl player in Players)
             {
                 var tasks = new Il2CppSystem.Collections.Generic.List<PlayerTask>();
