@@ -60,6 +60,7 @@ namespace TownOfImpostors.Example
             }
             Hud = Add<HudManager>("Hud");
             DestroyableSingleton<HudManager>.PNHJJOPNHNC = Hud;
+            Hud.Chat.Awake();
             Hud.Start();
             LobbyBehaviour lobby = Add<LobbyBehaviour>("Lobby");
             lobby.Start();
@@ -152,6 +153,7 @@ namespace TownOfImpostors.Example
             reporter.CmdReportDeadBody(body?.JCLEEAHKPKG);
             MeetingHud meeting = Add<MeetingHud>("MeetingHud");
             meeting.Start();
+            meeting.StartCoroutine(meeting.CoIntro(reporter.JCLEEAHKPKG, body?.JCLEEAHKPKG));
             return meeting;
         }
 
@@ -192,8 +194,11 @@ namespace TownOfImpostors.Example
         /// </summary>
         public static void Clear()
         {
+            if (MeetingHud.Instance != null) MeetingHud.Instance.Close();
             if (ShipStatus.Instance != null) ShipStatus.Instance.OnDestroy();
+            // The scene is unloaded: what the host, the game and the plug-in made goes with it.
             foreach (GameObject gameObject in s_Scene) Object.Destroy(gameObject);
+            foreach (Transform transform in Object.FindObjectsOfType<Transform>()) if (transform.parent == null) Object.Destroy(transform.gameObject);
             s_Scene.Clear();
             Players.Clear();
             PlayerControl.AllPlayerControls.Clear();

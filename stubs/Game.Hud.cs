@@ -49,8 +49,11 @@ public class HudManager : DestroyableSingleton<HudManager>
     public void Update()
     {
         // The ship's shadow covers the view of a living local player only; ghosts see everything.
+        // The kill button is shown to living impostors only.
         PlayerControl local = PlayerControl.LocalPlayer;
-        if (local != null && local.JCLEEAHKPKG != null) ShadowQuad.gameObject.SetActive(!local.JCLEEAHKPKG.FGNJJFABIHJ);
+        if (local == null || local.JCLEEAHKPKG == null) return;
+        ShadowQuad.gameObject.SetActive(!local.JCLEEAHKPKG.FGNJJFABIHJ);
+        KillButton.gameObject.SetActive(local.JCLEEAHKPKG.CIDDOFDJHJH && !local.JCLEEAHKPKG.FGNJJFABIHJ);
     }
 }
 

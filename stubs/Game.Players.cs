@@ -274,6 +274,8 @@ public class DeadBody : MonoBehaviour
     {
         gameObject.AddComponent<SpriteRenderer>();
         gameObject.AddComponent<Animator>();
+        // The prefab's bone child.
+        new GameObject("Bone").transform.SetParent(transform, false);
     }
 }
 

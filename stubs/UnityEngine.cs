@@ -269,8 +269,15 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; } = new Material();
-        public Material sharedMaterial { get => material; set => material = value; }
+        // As in Unity, reading material gives the renderer its own copy of a material it does not
+        // own yet (one handed to it, or shared with a clone); sharedMaterial is never copied.
+        private Material m_Material = new Material();
+        public Material material
+        {
+            get { if (m_Material == null || m_Material.m_Owner != this) m_Material = new Material(m_Material ?? new Material()) { m_Owner = this }; return m_Material; }
+            set => m_Material = value;
+        }
+        public Material sharedMaterial { get => m_Material; set => m_Material = value; }
         public int sortingOrder { get; set; }
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
@@ -294,6 +301,7 @@ namespace UnityEngine
     public class Material : Object
     {
         private readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
+        internal Renderer m_Owner;
         public Material() { }
         public Material(Material source) { foreach (var pair in source.m_Values) m_Values[pair.Key] = pair.Value; shader = source.shader; }
         public Material(Shader shader) { this.shader = shader; }

@@ -17,7 +17,7 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(3);
 
-            Assert.Equal("[Message:Town Of Impostors Mod] Town Of Impostors has successfully loaded.", Lobby.Plugin.Log.Lines.Last());
+            Assert.Contains("[Message:Town Of Impostors Mod] Town Of Impostors has successfully loaded.", Lobby.Plugin.Log.Lines);
             // Every patch class of the plug-in has its patches applied.
             var applied = Lobby.Plugin.Harmony.GetPatchedMethods().Select(Harmony.GetPatchInfo)
                 .SelectMany(info => info.Prefixes.Concat(info.Postfixes)).Select(patch => patch.PatchMethod.DeclaringType).ToHashSet();

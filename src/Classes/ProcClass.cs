@@ -43,13 +43,13 @@ namespace TownOfImpostors.Classes
                         return false;
                     }
                     // Target ids of 200 or more take the decoy RPC. A missing target falls back to
-                    // 0x23, which is below 200. This branch does not return, so the original
-                    // PerformKill still runs afterward.
+                    // 0x23, which is below 200. The decoy RPC replaces the original PerformKill.
                     if (ListenerErrorComp.IsImpostor(PlayerControl.LocalPlayer) &&
                     ValueInitializer._MapInitializer?.KillButton != null &&
                     !ValueInitializer._MapInitializer.KillButton.isCoolingDown && (ValueInitializer._MapInitializer?.KillButton?.CurrentTarget?.PlayerId ?? 0x23) >= 200)
                     {
                         IteratorParamRole.RpcMurderDecoy(PlayerControl.LocalPlayer.PlayerId, ValueInitializer._MapInitializer.KillButton.CurrentTarget.PlayerId);
+                        return false;
                     }
 
                     // When the sheriff's timer has run out, the original kill is always skipped,

@@ -451,12 +451,11 @@ namespace TownOfImpostors.Classes
             /// <summary>
             /// For the add-on's own entries, the game's OnEnable is skipped so it cannot overwrite
             /// the row. Title, handler and stored value are set again each time the row is enabled.
-            /// Names are compared as enum strings.
             /// </summary>
             private static bool Prefix(ref NumberOption __instance)
             {
                 for (int i = 0; i < WorkerClass.factoryInitializer.Length; i++)
-                    if (__instance.Title.ToString() == WorkerClass.factoryInitializer[i]._ConnectionOrder.ToString())
+                    if ((int)__instance.Title == (int)WorkerClass.factoryInitializer[i]._ConnectionOrder)
                     {
                         string text = "";
                         StrategyRegistryList.Prefix(__instance.Title, ref text);
@@ -476,7 +475,7 @@ namespace TownOfImpostors.Classes
             private static bool Prefix(ref ToggleOption __instance)
             {
                 for (int i = 0; i < WorkerClass.factoryInitializer.Length; i++)
-                    if (__instance.Title.ToString() == WorkerClass.factoryInitializer[i]._ConnectionOrder.ToString())
+                    if ((int)__instance.Title == (int)WorkerClass.factoryInitializer[i]._ConnectionOrder)
                     {
                         string text = "";
                         StrategyRegistryList.Prefix(__instance.Title, ref text);

@@ -136,7 +136,9 @@ namespace TownOfImpostors.Models
                     }
                     if (_MappingInitializer != null && AttrClass.IsSheriff(PlayerControl.LocalPlayer.PlayerId))
                     {
-                        // The sheriff's target is the closest living player within kill range.
+                        // The sheriff's kill button is shown with the shoot sprite, its target the
+                        // closest living player within kill range.
+                        Shared.Proc.CreateKillButtonSprite();
                         Shared.Proc.m_SingletonInitializer = GetClosestPlayerInKillRange();
                         _MappingInitializer.SetTarget(Shared.Proc.m_SingletonInitializer);
 

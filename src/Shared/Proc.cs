@@ -1,5 +1,6 @@
 using System;
 using TownOfImpostors.Classes;
+using TownOfImpostors.Composer;
 using TownOfImpostors.Models;
 using TownOfImpostors.Writers;
 using UnityEngine;
@@ -26,12 +27,15 @@ namespace TownOfImpostors.Shared
         }
 
         /// <summary>
-        /// A local sheriff's kill button is shown with the shoot sprite.
+        /// A living local sheriff's kill button is shown with the shoot sprite. It runs when the
+        /// HUD starts and on every HUD frame, since roles are dealt after the HUD starts and the
+        /// game shows the kill button to impostors only.
         /// </summary>
         public static void CreateKillButtonSprite()
         {
             KillButtonManager killButton = ValueInitializer._MapInitializer?.KillButton;
-            if (killButton == null || PlayerControl.LocalPlayer == null || !AttrClass.IsSheriff(PlayerControl.LocalPlayer.PlayerId)) return;
+            if (killButton == null || !PlayerControl.LocalPlayer.PlayerDataNotNull() || PlayerControl.LocalPlayer.IsDead() ||
+                !AttrClass.IsSheriff(PlayerControl.LocalPlayer.PlayerId)) return;
             killButton.renderer.sprite = ParserTokenModel._Template[Reponse.SHOOT_RESPONSE];
             killButton.gameObject.SetActive(true);
         }

@@ -1,0 +1,372 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TownOfImpostors.Classes;
+using TownOfImpostors.Consumers;
+using TownOfImpostors.Example;
+using TownOfImpostors.Exporters;
+using TownOfImpostors.Models;
+using TownOfImpostors.Properties;
+using TownOfImpostors.Shared;
+using TownOfImpostors.Tasks;
+using TownOfImpostors.Writers;
+using UnityEngine;
+using Xunit;
+using static TownOfImpostors.Exporters.IgnoreDelimiterBehavior;
+using static TownOfImpostors.Shared.ServerInitializer;
+using static TownOfImpostors.Writers.BaseInitializer;
+
+namespace TownOfImpostors.Tests
+{
+    public class MatchTests
+    {
+        private static PlayerControl P(int index) => Host.Player(index);
+        private static List<byte> Holders(IgnoreDelimiterBehavior role) => AttrClass.candidate[role].m_RegistryOrder;
+        private static AttrClass.DatabaseInitializerConsumer Info(IgnoreDelimiterBehavior role) => AttrClass.candidate[role].m_TaskOrder;
+        private static List<byte> Lovers => AttrClass.m_Interpreter[ImageOrientation.Lover].identifierOrder;
+        private static string TaskText(int index) => ((ImportantTextTask)P(0).myTasks[index]).Text;
+        private static double SecondsUntil(DateTime moment) => (moment - DateTime.UtcNow).TotalSeconds;
+        private static IEnumerable<string> Winners => TempData.winners.Select(w => w.PlayerName);
+        private static List<PrinterPropertyWriter> Shown => m_BroadcasterInitializer.Where(b => b.m_ContextInitializer.gameObject.activeSelf).ToList();
+
+        private static void Start(int impostor, params (IgnoreDelimiterBehavior Role, int Player)[] roles)
+            => Host.StartMatch(new[] { impostor }, roles.GroupBy(r => r.Role).ToDictionary(g => g.Key, g => g.Select(r => r.Player).ToArray()));
+
+        [Fact]
+        public void HostDealsRolesAndLoversAndReceiverGetsTheSame()
+        {
+            Host.CreateLobby(3);
+            Lobby.SetOption(SheriffChance, 100);
+            Lobby.SetOption(LoversModifier, 1);
+            P(2).JCLEEAHKPKG.FGNJJFABIHJ = true;
+            int sent = AmongUsClient.Instance.SentRpcs.Count;
+
+            Lobby.DealImpostors(1);
+
+            Assert.Equal(new byte[] { 0 }, Holders(Sheriff));
+            Assert.Equal(new byte[] { 0, 1 }, Lovers.OrderBy(id => id));
+            var dealt = AttrClass.candidate.ToDictionary(r => r.Key, r => r.Value.m_RegistryOrder.ToList());
+            var lovers = Lovers.ToList();
+            AttrClass.ClearAllRoles();
+            Host.Receive(143, Host.SentSince(sent).Single(m => m.CallId == 143).Bytes);
+            Assert.All(dealt, r => Assert.Equal(r.Value, Holders(r.Key)));
+            Assert.Equal(lovers, Lovers);
+        }
+
+        [Theory]
+        [InlineData(1, 100, 1)]
+        [InlineData(5, 100, 2)]
+        [InlineData(2, 0, 0)]
+        public void DealGivesEachCopyThatPassesItsChanceToOneLivingConnectedCrewmate(byte count, byte chance, int sheriffs)
+        {
+            Host.CreateLobby(5);
+            Lobby.SetOption(SheriffCount, count);
+            Lobby.SetOption(SheriffChance, chance);
+            P(3).JCLEEAHKPKG.GBPMEHJFECK = true;
+            P(4).JCLEEAHKPKG.FGNJJFABIHJ = true;
+
+            Lobby.DealImpostors(1);
+
+            Assert.Equal(sheriffs, Holders(Sheriff).Distinct().Count());
+            Assert.Subset(new HashSet<byte> { 0, 2 }, Holders(Sheriff).ToHashSet());
+            Assert.Empty(Lovers);
+        }
+
+        [Fact]
+        public void SetTasksPutsLoverLineRoleDescriptionAndFakeTaskLineFirst()
+        {
+            Host.CreateLobby(3);
+
+            Host.StartMatch(new[] { 1 }, new() { { Jester, new[] { 0 } } }, 0, 2);
+
+            Assert.Equal("[FF5EDCFF]相恋对象[FFFFFFFF] Player2\n", TaskText(0));
+            Assert.Equal(Info(Jester).m_InitializerOrder + "\n", TaskText(1));
+            Assert.Equal("[FFFFFFFF]假任务:[FFFFFFFF]", TaskText(2));
+        }
+
+        [Theory]
+        [InlineData(Jester, 1)]
+        [InlineData(Arsonist, 1)]
+        [InlineData(Sheriff, 3)]
+        public void IntroShowsJesterAndArsonistOnlyThemselvesAsTeam(IgnoreDelimiterBehavior role, int teamSize)
+        {
+            Host.CreateLobby(4);
+            Start(1, (role, 0));
+            var intro = new IntroCutscene.MDIMNFHLFBN { __4__this = Lobby.Add<IntroCutscene>("IntroCutscene") };
+            foreach (int i in new[] { 0, 2, 3 }) intro.yourTeam.Add(P(i));
+
+            intro.MoveNext();
+
+            Assert.Equal(teamSize, intro.yourTeam.Count);
+            Assert.Equal(Info(role)._StatusInitializer, intro.__4__this.Title.Text);
+            Assert.Equal(Info(role).attrInitializer, intro.__4__this.Title.Color);
+        }
+
+        [Theory]
+        [InlineData(0, 0)]
+        [InlineData(1, 0)]
+        [InlineData(0, 1)]
+        public void NameColoursFollowShowSheriffAndSameRolesKnowEachOther(byte showSheriff, byte sameRoles)
+        {
+            Host.CreateLobby(4);
+            Lobby.SetOption(ShowSheriff, showSheriff);
+            Lobby.SetOption(SameRolesKnowEachOther, sameRoles);
+
+            Start(1, (Agent, 0), (Agent, 2), (Sheriff, 3));
+
+            Assert.Equal(sameRoles == 1 ? Info(Agent).attrInitializer : Color.white, P(2).nameText.Color);
+            Assert.Equal(showSheriff == 1 ? Info(Sheriff).attrInitializer : Color.white, P(3).nameText.Color);
+        }
+
+        [Fact]
+        public void ShipStartFindsJesterArsonistConsolesAndStartsCooldowns()
+        {
+            Host.CreateLobby(4);
+
+            Start(1, (Jester, 2), (Arsonist, 3));
+
+            Assert.Equal(P(2), GlobalParserProperty._List);
+            Assert.Equal(P(3).JCLEEAHKPKG, PropertyTokenModel.m_Authentication);
+            string[] consoles = { "panel_vitals", "task_cams", "SurvLogConsole", "MapConsole" };
+            Assert.Equal(consoles.Concat(consoles), new Component[] { Val.annotation, Val._Writer, Val.composer, Val.iterator,
+                Val._Message, Val.m_Customer, Val._Page, Val._Mapper }.Select(c => c.name));
+            Assert.Equal(15f, setterInitializer._InterpreterInitializer);
+            Assert.InRange(SecondsUntil(Proc.initializerInitializer), 5.0, 6.0);
+        }
+
+        [Fact]
+        public void ShipOnDestroyLeavesEveryPerMatchTableEmpty()
+        {
+            Host.CreateLobby(4);
+            Host.StartMatch(new[] { 1 }, new() { { Sheriff, new[] { 0 } } }, 0, 2);
+            P(1).MurderPlayer(P(3));
+            ValueInitializer.m_ParameterInitializer.Add(1, new ValueInitializer.IteratorOrder { m_MessageOrder = 5f, m_CustomerOrder = () => { } });
+
+            Lobby.Ship.OnDestroy();
+
+            Assert.All(AttrClass.candidate.Values, r => Assert.Empty(r.m_RegistryOrder));
+            Assert.All(helperInitializer.Values, Assert.Empty);
+            Assert.All(new System.Collections.IEnumerable[] { Lovers, m_BroadcasterInitializer, ValueInitializer.m_ParameterInitializer,
+                Definitions.StructTokenDef.attr, AuthenticationParserProperty._Rule, Producer.exception }, Assert.Empty);
+            Assert.Null(Val.annotation);
+        }
+
+        [Fact]
+        public void HudStartBuildsEveryButtonFromTheKillButton()
+        {
+            Host.CreateLobby(3);
+
+            Assert.Equal(21, m_BroadcasterInitializer.Count);
+            Assert.All(m_BroadcasterInitializer, b => Assert.Equal(Lobby.Hud.transform, b.m_ContextInitializer.transform.parent));
+            Assert.All(m_BroadcasterInitializer, b => Assert.Same(ParserTokenModel._Template[b._ReponseInitializer], b.m_ContextInitializer.renderer.sprite));
+        }
+
+        [Theory]
+        [InlineData(Impostor, CodeInitializer.Secondary)]
+        [InlineData(Doctor, CodeInitializer.Tertiary)]
+        [InlineData(Agent, CodeInitializer.Menu)]
+        [InlineData(Arsonist, CodeInitializer.ParametersMenu)]
+        [InlineData(Trickster, CodeInitializer.Trickster)]
+        [InlineData(Sheriff, null)]
+        public void HudUpdateShowsButtonsOnlyToTheirRole(IgnoreDelimiterBehavior role, CodeInitializer? category)
+        {
+            Host.CreateLobby(3);
+            if (role == Impostor) Start(0, (Sheriff, 2));
+            else Start(1, (role, 0));
+
+            Lobby.Frame();
+
+            Assert.Equal(category != null, Shown.Any());
+            Assert.All(Shown, b => Assert.Equal(category, b.specificationInitializer));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void HudUpdateHidesEveryButtonFromTheDeadAndInMeetings(bool dead)
+        {
+            Host.CreateLobby(3);
+            Start(0, (Sheriff, 2));
+            if (dead) P(0).Die(KAPJFCMEBJE.Exile);
+            else Lobby.Report(P(0), null);
+
+            Lobby.Frame();
+
+            Assert.Empty(Shown);
+        }
+
+        [Fact]
+        public void HudUpdateLaysOutGroupsWithHotkeysAndCountsCooldownsDown()
+        {
+            Host.CreateLobby(3);
+            Start(0, (Sheriff, 2));
+
+            Lobby.Frame(1f);
+
+            var enabled = helperInitializer[SegmentOrientation.Paired].Where(b => b.ButtonEnabled()).ToList();
+            Assert.Equal("1234ZX", string.Concat(enabled.Select(b => b.visitorInitializer.Text)));
+            Assert.All(enabled, b => Assert.EndsWith(b.visitorInitializer.Text, b.listenerInitializer.ToString()));
+            Assert.Equal(new[] { (0f, 0f), (1f, 0f), (2f, 0f), (3f, 0f), (0f, 1f), (1f, 1f) }, enabled.Select(b => (b.rulesInitializer.x, b.rulesInitializer.y)));
+            Assert.Equal(14f, setterInitializer._InterpreterInitializer);
+            Assert.Equal("14", setterInitializer.m_ContextInitializer.TimerText.Text);
+        }
+
+        [Fact]
+        public void HudUpdateRunsDelayedActionsOnceTheirTimeHasPassed()
+        {
+            Host.CreateLobby(3);
+            int runs = 0;
+            ValueInitializer.m_ParameterInitializer.Add(7, new ValueInitializer.IteratorOrder { m_MessageOrder = 0.5f, m_CustomerOrder = () => runs++ });
+            Lobby.Frame(0.3f);
+            Assert.Equal(0, runs);
+
+            Lobby.Frame(0.3f);
+            Lobby.Frame(0.3f);
+
+            Assert.Equal(1, runs);
+            Assert.Empty(ValueInitializer.m_ParameterInitializer);
+        }
+
+        [Theory]
+        [InlineData(Jester, 2, "小丑胜利")]
+        [InlineData(Arsonist, 1, "纵火犯胜利")]
+        public void EndScreenMakesTheWinningJesterOrArsonistTheOnlyWinner(IgnoreDelimiterBehavior role, int exiled, string banner)
+        {
+            Host.CreateLobby(3);
+            Start(1, (role, 2));
+            if (role == Arsonist) P(1).MurderPlayer(P(0));
+            Lobby.Exile(Lobby.Report(P(2), null), P(exiled));
+
+            EndGameManager end = Lobby.End();
+
+            Assert.Equal(new[] { "Player2" }, Winners);
+            Assert.Equal(banner, end.WinText.Text);
+            Assert.Equal(Info(role).attrInitializer, end.WinText.Color);
+            Assert.Equal(Info(role).attrInitializer, end.BackgroundBar.material.color);
+        }
+
+        [Fact]
+        public void EndScreenMakesTheTwoLoversTheOnlyWinnersWhenThreeAreLeft()
+        {
+            Host.CreateLobby(4);
+            Lobby.SetOption(LoversModifier, 1);
+            Host.StartMatch(new[] { 1 }, new() { { Sheriff, new[] { 3 } } }, 0, 2);
+            P(1).MurderPlayer(P(3));
+
+            EndGameManager end = Lobby.End();
+
+            Assert.Equal(new[] { "Player0", "Player2" }, Winners);
+            Assert.Equal("恋人胜利", end.WinText.Text);
+            Assert.Equal(AttrClass.m_Interpreter[ImageOrientation.Lover]._PropertyOrder, end.WinText.Color);
+        }
+
+        [Theory]
+        [InlineData(Jester)]
+        [InlineData(Arsonist)]
+        public void EndScreenTakesALosingJesterOrArsonistOffTheWinners(IgnoreDelimiterBehavior role)
+        {
+            Host.CreateLobby(4);
+            Start(1, (role, 2));
+            Lobby.Exile(Lobby.Report(P(0), null), P(1));
+
+            EndGameManager end = Lobby.End();
+
+            Assert.Equal(new[] { "Player0", "Player3" }, Winners);
+            Assert.Equal("Victory", end.WinText.Text);
+        }
+
+        [Theory]
+        [InlineData(0, "Player3")]
+        [InlineData(1, "Player3 [FFA100FF](警长)[FFFFFFFF]")]
+        public void MeetingTagsOwnRoleAndTheSheriffPerShowSheriff(byte showSheriff, string sheriffName)
+        {
+            Host.CreateLobby(4);
+            Lobby.SetOption(ShowSheriff, showSheriff);
+            Start(1, (Doctor, 0), (Sheriff, 3));
+            MeetingHud meeting = Lobby.Report(P(0), null);
+
+            meeting.Update();
+
+            Assert.True(DicOrderTask.@base);
+            Assert.Equal(new[] { "Player0 [2142FFFF](医生)[FFFFFFFF]", "Player1", "Player2", sheriffName }, meeting.DHCOPOOJCLN.Select(a => a.NameText.Text));
+        }
+
+        [Fact]
+        public void MeetingIntroRemovesDecoysAndDisguises()
+        {
+            Host.CreateLobby(3);
+            Start(1, (Sheriff, 2));
+            Host.Receive(147, new byte[] { 1, 0 });
+            Host.Receive(154, new byte[] { 1 });
+            Assert.Equal("Player0", P(1).nameText.Text);
+            Assert.Single(FieldOrderTask._Thread);
+            MeetingHud meeting = Lobby.Report(P(0), null);
+
+            // The game runs the meeting intro when the meeting opens.
+            meeting.StartCoroutine(meeting.CoIntro(P(0).JCLEEAHKPKG, null));
+
+            Assert.Equal("Player1", P(1).nameText.Text);
+            Assert.Empty(FieldOrderTask._Thread);
+        }
+
+        [Fact]
+        public void ClosingAMeetingDelaysTheSheriffByEightSeconds()
+        {
+            Host.CreateLobby(3);
+            Start(1, (Sheriff, 0));
+            MeetingHud meeting = Lobby.Report(P(0), null);
+
+            meeting.Close();
+
+            Assert.False(DicOrderTask.@base);
+            Assert.InRange(SecondsUntil(Proc.initializerInitializer), 7.0, 8.0);
+        }
+
+        [Theory]
+        [InlineData(true, 1, 0f)]
+        [InlineData(false, 1, 2.5f)]
+        [InlineData(false, 0, 5f)]
+        public void LightRadiusIsZeroInMeetingsAndCrewVisionForDeadCrewWithGhostVision(bool meeting, byte ghostVision, float radius)
+        {
+            Host.CreateLobby(3);
+            Lobby.SetOption(GhostsUseCrewmateVision, ghostVision);
+            PlayerControl.GameOptions.OJCJDCMDKKC = 0.5f;
+            Start(1, (Sheriff, 2));
+            P(1).MurderPlayer(P(0));
+            if (meeting) Lobby.Report(P(2), P(0));
+
+            Assert.Equal(radius, Lobby.Ship.CalculateLightRadius(P(0).JCLEEAHKPKG));
+        }
+
+        [Theory]
+        [InlineData(1, false)]
+        [InlineData(0, true)]
+        public void DisableBodyReportingRefusesTheReportAndHidesTheReportButton(byte disabled, bool reported)
+        {
+            Host.CreateLobby(3);
+            Lobby.SetOption(DisableBodyReporting, disabled);
+            Start(1, (Sheriff, 2));
+            P(1).MurderPlayer(P(2));
+            int sent = AmongUsClient.Instance.SentRpcs.Count;
+
+            P(0).CmdReportDeadBody(P(2).JCLEEAHKPKG);
+            Lobby.Frame();
+
+            Assert.Equal(reported, UnityEngine.Object.FindObjectOfType<DeadBody>() == null);
+            Assert.Equal(reported, Host.SentSince(sent).Any(m => m.CallId == 151));
+            Assert.Equal(reported, Lobby.Hud.ReportButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TaskCountLeavesJesterAndArsonistTasksOut()
+        {
+            Host.CreateLobby(5);
+            Start(1, (Jester, 2), (Arsonist, 3));
+
+            GameData.Instance.RecomputeTaskCounts();
+
+            Assert.Equal(4, GameData.Instance.TotalTasks);
+            Assert.False(P(2).JCLEEAHKPKG.CIDDOFDJHJH || P(3).JCLEEAHKPKG.CIDDOFDJHJH);
+        }
+    }
+}

@@ -1,0 +1,323 @@
+using System.Collections.Generic;
+using System.Linq;
+using TownOfImpostors.Example;
+using TownOfImpostors.Exporters;
+using TownOfImpostors.Models;
+using TownOfImpostors.Properties;
+using TownOfImpostors.Shared;
+using TownOfImpostors.Writers;
+using UnhollowerBaseLib;
+using UnityEngine;
+using Xunit;
+
+namespace TownOfImpostors.Tests
+{
+    public class NeutralRoleTests
+    {
+        private const IgnoreDelimiterBehavior Jester = IgnoreDelimiterBehavior.Jester;
+        private const IgnoreDelimiterBehavior Arsonist = IgnoreDelimiterBehavior.Arsonist;
+
+        private static PlayerControl P(int index) => Host.Player(index);
+
+        private static IEnumerable<bool> Dead(int players) => Enumerable.Range(0, players).Select(Host.IsDead);
+
+        private static void Start(int players, int impostor, IgnoreDelimiterBehavior role, int holder)
+        {
+            Host.CreateLobby(players);
+            Host.StartMatch(impostor, role, holder);
+        }
+
+        private static void Lovers(int players, int[] impostors, params int[] lovers)
+        {
+            Host.CreateLobby(players);
+            Host.StartMatch(impostors, new Dictionary<IgnoreDelimiterBehavior, int[]>(), lovers);
+        }
+
+        private static ChatController OpenChat(int[] impostors, params int[] lovers)
+        {
+            Lovers(4, impostors, lovers);
+            Lobby.Hud.Chat.Update();
+            return Lobby.Hud.Chat;
+        }
+
+        private static void Click(PrinterPropertyWriter button) => button.m_ContextInitializer.GetComponent<PassiveButton>().OnClick.Invoke();
+
+        private static void Place(int player, float x, float y) => P(player).transform.position = new Vector3(x, y, 0f);
+
+        // The local arsonist clicks the douse button on the nearest player and waits out the douse time.
+        private static void Douse()
+        {
+            Lobby.Frame();
+            Click(ServerInitializer._ParamsInitializer);
+            Lobby.Frame(5.1f);
+        }
+
+        private static Color BodyColor(Renderer renderer) => renderer.material.GetColor("_BodyColor");
+
+        private static Color Colour(PlayerControl player) => GLNPIJPGGNJ.CALCLMEEPGL[player.JCLEEAHKPKG.JFHFMIKFHGG];
+
+        private static float Off(Color a, Color b) => new[] { a.r - b.r, a.g - b.g, a.b - b.b }.Max(Mathf.Abs);
+
+        // The one-second fade of the comms look, then a frame after it.
+        private static void Fade()
+        {
+            Lobby.Frame(0.99f);
+            Lobby.Frame(0.01f);
+            Lobby.Frame();
+        }
+
+        [Theory]
+        [InlineData(2, new[] { true, true, false, true })]
+        [InlineData(3, new[] { false, false, false, true })]
+        public void ExiledJesterRevivesAsTheOnlyImpostorKillsTheRestAndWins(int exiled, bool[] dead)
+        {
+            Start(4, 1, Jester, 2);
+
+            Lobby.Exile(Lobby.Report(P(0), null), P(exiled));
+
+            Assert.Equal(dead, Dead(4));
+            Assert.Equal(exiled == 2, P(2).JCLEEAHKPKG.CIDDOFDJHJH);
+            Assert.Equal(exiled == 2, Lobby.End().WinText.Text == "小丑胜利");
+        }
+
+        [Theory]
+        [InlineData(1, "Player2是[E336C3FF]小丑[FFFFFFFF].", "")]
+        [InlineData(0, "ImpostorsRemainS", "TasksRemainingPlayer")]
+        public void EjectionLineNamesTheJesterAndBlanksItsTaskLine(byte customRoleOnEject, string line, string taskLine)
+        {
+            Start(4, 1, Jester, 2);
+            Lobby.SetOption(BaseInitializer.CustomRoleOnEject, customRoleOnEject);
+            ExileController exile = Lobby.Add<ExileController>("ExileController");
+
+            exile.Begin(P(2).JCLEEAHKPKG, false);
+
+            Assert.Equal(line, exile.completeString);
+            Assert.Equal(taskLine, DestroyableSingleton<TranslationController>.PNHJJOPNHNC.GetString(StringNames.TasksRemainingPlayer, new Il2CppReferenceArray<Il2CppSystem.Object>(0)));
+            ExileController.Instance = null;
+        }
+
+        [Theory]
+        [InlineData(Jester)]
+        [InlineData(Arsonist)]
+        public void JesterAndArsonistTasksDoNotCount(IgnoreDelimiterBehavior role)
+        {
+            Start(3, 1, role, 2);
+
+            GameData.Instance.RecomputeTaskCounts();
+
+            Assert.Equal(2, GameData.Instance.TotalTasks);
+            Assert.False(P(2).JCLEEAHKPKG.CIDDOFDJHJH);
+        }
+
+        [Theory]
+        [InlineData(1, true, true)]
+        [InlineData(1, false, false)]
+        [InlineData(0, true, false)]
+        public void JesterFixesOnlyConsolesTheOptionsAllow(byte canFix, bool allowImpostor, bool usable)
+        {
+            Start(3, 1, Jester, 0);
+            Lobby.SetOption(BaseInitializer.JesterCanFixSabotages, canFix);
+            Lobby.Add<MapRoom>("MapRoom").SabotageComms();
+            Console console = Lobby.Add<Console>("CommsConsole");
+            console.TaskTypes = new[] { CBFIAGIGOFA.FixComms };
+            console.AllowImpostor = allowImpostor;
+
+            console.CanUse(P(0).JCLEEAHKPKG, out bool canUse, out _);
+
+            Assert.Equal(usable, canUse);
+        }
+
+        [Fact]
+        public void DouseButtonDousesTheNearPlayerOverTheDouseTimeWithABarAndAnOilIcon()
+        {
+            Start(3, 1, Arsonist, 0);
+            Place(2, 0.8f, 0f);
+            Lobby.Frame();
+
+            Click(ServerInitializer._ParamsInitializer);
+            Lobby.Frame(2.5f);
+
+            Assert.True(PropertyTokenModel.m_Decorator.gameObject.activeSelf);
+            Assert.Equal(0.5f, PropertyTokenModel.m_Decorator.transform.localScale.x, 3);
+            Lobby.Frame(2.6f);
+            Assert.False(PropertyTokenModel.m_Decorator.gameObject.activeSelf);
+            Assert.NotNull(P(2).nameText.transform.FindChild("DousedIndicator"));
+            Assert.Equal(Colour(P(2)), BodyColor(PropertyTokenModel.map[2].tagOrder));
+            Assert.Equal(Colour(P(0)), BodyColor(P(0).LNMJKMLHMIM));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void IgniteOnlyOnceEveryoneInReachIsDousedKillsTheRestShowsTheOverlayAndWins(bool allDoused)
+        {
+            Start(3, 1, Arsonist, 0);
+            Place(1, 0.5f, 0f);
+            Place(2, 0f, allDoused ? 0.5f : 1.2f);
+            Douse();
+            Douse();
+            Lobby.Frame();
+            int sent = AmongUsClient.Instance.SentRpcs.Count;
+
+            Click(ServerInitializer.m_ImporterInitializer);
+
+            Assert.Equal(allDoused ? new byte[] { 152 } : new byte[0], Host.SentSince(sent).Select(m => m.CallId));
+            Assert.Equal(new[] { false, allDoused, allDoused }, Dead(3));
+            Assert.Equal(allDoused, GameObject.Find("ArsonistWinOverlay") != null);
+            Assert.Equal(allDoused, Lobby.End().WinText.Text == "纵火犯胜利");
+        }
+
+        [Fact]
+        public void MustRefuelLimitsDousesUntilTheGasCanRefills()
+        {
+            Host.CreateLobby(3);
+            Lobby.SetOption(BaseInitializer.ArsonistMustRefuel, 1);
+            Lobby.SetOption(BaseInitializer.ArsonistDouseCount, 1);
+            Host.StartMatch(1, Arsonist, 0);
+            Place(1, 0.5f, 0f);
+            Place(2, 0f, 0.5f);
+            // The ship's FuelEngines task template, whose minigame the gas can opens.
+            NormalPlayerTask fuel = Lobby.Add<NormalPlayerTask>("FuelTask");
+            fuel.TaskType = CBFIAGIGOFA.FuelEngines;
+            fuel.MinigamePrefab = Lobby.Add<RefuelStage>("RefuelStage");
+            Lobby.Ship.NormalTasks = new[] { fuel };
+            Douse();
+            Douse();
+            Assert.Single(PropertyTokenModel.map);
+            Assert.True(PropertyTokenModel.m_Database.gameObject.activeSelf);
+
+            GameObject.Find("gasCanConsole").GetComponent<Console>().Use();
+            RefuelStage stage = Camera.main.GetComponentInChildren<RefuelStage>();
+            stage.KNAMGBIICAG = true;
+            stage.Close();
+
+            Assert.Equal(1, PropertyTokenModel._Filter);
+            Douse();
+            Assert.Equal(2, PropertyTokenModel.map.Count);
+        }
+
+        [Theory]
+        [InlineData(1, false)]
+        [InlineData(0, true)]
+        public void GameContinuesWhileTheArsonistLivesPerOption(byte option, bool over)
+        {
+            Start(4, 1, Arsonist, 2);
+            Lobby.SetOption(BaseInitializer.GameContinuesWithArsonist, option);
+            P(1).MurderPlayer(P(0));
+            P(1).MurderPlayer(P(3));
+            TempData.winners.Clear();
+
+            Lobby.Ship.NBEBPPBCGLJ();
+
+            Assert.Equal(over, Lobby.Ship.IsGameOverDueToDeath());
+            Assert.Equal(over, TempData.winners.Count > 0);
+        }
+
+        [Fact]
+        public void LoversGetTheirLineAndMeetingHearts()
+        {
+            Lovers(4, new[] { 1 }, 0, 2);
+
+            MeetingHud meeting = Lobby.Report(P(0), null);
+            meeting.Update();
+
+            Assert.Equal("[FF5EDCFF]相恋对象[FFFFFFFF] Player2\n", ((ImportantTextTask)P(0).myTasks[0]).Text);
+            Assert.Equal(new[] { true, false, true, false }, meeting.DHCOPOOJCLN.Select(a => a.transform.FindChild("LoverIcon") != null));
+            meeting.Close();
+        }
+
+        [Theory]
+        [InlineData(1, true)]
+        [InlineData(0, false)]
+        public void LoverDiesWithTheOtherPerOption(byte dieTogether, bool dead)
+        {
+            Lovers(4, new[] { 1 }, 0, 2);
+            Lobby.SetOption(BaseInitializer.LoversModifier, 1);
+            Lobby.SetOption(BaseInitializer.LoversDieTogether, dieTogether);
+
+            P(1).MurderPlayer(P(2));
+
+            Assert.Equal(dead, Host.IsDead(0));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void LoversWinOnlyWhenThreeAreLeft(bool threeLeft)
+        {
+            Lovers(5, new[] { 1 }, 0, 2);
+            Lobby.SetOption(BaseInitializer.LoversModifier, 1);
+            P(1).MurderPlayer(P(3));
+            if (threeLeft) P(1).MurderPlayer(P(4));
+
+            EndGameManager end = Lobby.End();
+
+            Assert.Equal(threeLeft, end.WinText.Text == "恋人胜利");
+            Assert.Equal(!threeLeft, P(1).JCLEEAHKPKG.CIDDOFDJHJH);
+        }
+
+        [Fact]
+        public void LoverToggleSwitchesTheChannelOfAnImpostorLover()
+        {
+            ChatController chat = OpenChat(new[] { 0 }, 0, 2);
+            string before = Product.expression.Text;
+
+            Product._Indexer.GetComponent<ButtonBehavior>().OnClick.Invoke();
+            chat.Update();
+
+            Assert.True(Product._Indexer.activeSelf);
+            Assert.Equal(new[] { "内鬼私聊", "恋人私聊" }.Single(l => l != before), Product.expression.Text);
+        }
+
+        [Theory]
+        [InlineData(new[] { 0 }, new int[0], "!IMPhi", "Player0: <color=red>内鬼频道: </color>hi")]
+        [InlineData(new[] { 1 }, new[] { 0, 2 }, "!LOVhi", "Player0: <color=#FF5EDCFF>恋人频道: </color>hi")]
+        [InlineData(new[] { 1 }, new int[0], "hi", "Player0: hi")]
+        public void SendChatPrefixesTheChannel(int[] impostors, int[] lovers, string sent, string line)
+        {
+            ChatController chat = OpenChat(impostors, lovers);
+            chat.TextArea.SetText("hi");
+            int count = AmongUsClient.Instance.SentRpcs.Count;
+
+            chat.SendChat();
+
+            Assert.Equal(sent, Hazel.MessageReader.Get(Host.SentSince(count).Single().Bytes).ReadString());
+            Assert.Equal(new[] { line }, chat.Lines);
+            Assert.Equal(sent != "hi", Product.expression.enabled);
+        }
+
+        [Theory]
+        [InlineData(new[] { 0, 1 }, new int[0], 1, "!IMPhi", "Player1: <color=red>内鬼频道: </color>hi")]
+        [InlineData(new[] { 1 }, new int[0], 1, "!IMPhi", null)]
+        [InlineData(new[] { 1 }, new[] { 0, 2 }, 2, "!LOVhi", "Player2: <color=#FF5EDCFF>恋人频道: </color>hi")]
+        [InlineData(new[] { 1 }, new[] { 2, 3 }, 2, "!LOVhi", null)]
+        public void ChannelLinesShowOnlyToMembers(int[] impostors, int[] lovers, int sender, string text, string line)
+        {
+            ChatController chat = OpenChat(impostors, lovers);
+
+            chat.AddChat(P(sender), text);
+
+            Assert.Equal(line == null ? new string[0] : new[] { line }, chat.Lines);
+        }
+
+        [Fact]
+        public void CommsSabotageTurnsEveryoneGreyAndNamelessUntilFixed()
+        {
+            Host.CreateLobby(3);
+            Lobby.StartMatch(1);
+            P(1).MurderPlayer(P(2));
+            Color grey = AuthenticationParserProperty._Printer;
+
+            Lobby.Add<MapRoom>("MapRoom").SabotageComms();
+            Fade();
+
+            Assert.All(Lobby.Players, p => Assert.Equal((grey, "", 0f), (BodyColor(p.LNMJKMLHMIM), p.nameText.Text, p.HatRenderer.FrontLayer.color.a)));
+            Assert.True(Off(grey, BodyColor(Object.FindObjectOfType<DeadBody>().GetComponent<SpriteRenderer>())) < 0.02f);
+            // Comms are fixed: the ship takes the FixComms task back.
+            foreach (PlayerControl player in Lobby.Players)
+                player.RemoveTask(player.myTasks.First(t => t.TaskType == CBFIAGIGOFA.FixComms));
+            Fade();
+            Assert.All(Lobby.Players, p => Assert.True(p.nameText.Text == p.JCLEEAHKPKG.JCLLONBMJCP && Off(Colour(p), BodyColor(p.LNMJKMLHMIM)) < 0.02f));
+        }
+    }
+}
