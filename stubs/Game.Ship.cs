@@ -133,18 +133,16 @@ public class Console : MonoBehaviour
     private PlayerTask FindTask(PlayerControl player) => player.myTasks?.FirstOrDefault(t => !t.IsComplete && TaskTypes.Contains(t.TaskType));
 }
 
-// Cameras, vitals, door log: the console's button opens its panel when the local player is in reach.
-public class SystemConsole : MonoBehaviour
+// A security console (the game's IUsable): its button uses it when the local player is in reach.
+public abstract class SecurityConsole : MonoBehaviour
 {
     public ImageNames useIcon;
-    public Minigame MinigamePrefab;
     public float usableDistance = 1f;
 
     internal override void OnAdded()
     {
         base.OnAdded();
-        PassiveButton button = gameObject.AddComponent<PassiveButton>();
-        (button.OnClick ??= new UnityEngine.UI.Button.ButtonClickedEvent()).AddListener((Action)Use);
+        gameObject.AddComponent<PassiveButton>().OnClick.AddListener((Action)Use);
     }
 
     public float CanUse(GameData.OFKOJOKOOAK pc, out bool canUse, out bool couldUse)
@@ -158,38 +156,31 @@ public class SystemConsole : MonoBehaviour
     public void Use()
     {
         CanUse(PlayerControl.LocalPlayer.JCLEEAHKPKG, out bool canUse, out _);
-        if (!canUse || MinigamePrefab == null) return;
+        if (canUse) Open();
+    }
+
+    protected abstract void Open();
+}
+
+// Cameras, vitals, door log: the console opens its panel.
+public class SystemConsole : SecurityConsole
+{
+    public Minigame MinigamePrefab;
+
+    protected override void Open()
+    {
+        if (MinigamePrefab == null) return;
         Minigame minigame = Instantiate(MinigamePrefab, Camera.main?.transform, false);
         minigame.transform.localPosition = new Vector3(0f, 0f, -50f);
         minigame.Begin(null);
     }
 }
 
-// The admin table: its button opens the map with the room counts when the local player is in reach.
-public class MapConsole : MonoBehaviour
+// The admin table: it opens the map with the room counts.
+public class MapConsole : SecurityConsole
 {
-    public ImageNames useIcon;
-    public float usableDistance = 1f;
-
-    internal override void OnAdded()
+    protected override void Open()
     {
-        base.OnAdded();
-        PassiveButton button = gameObject.AddComponent<PassiveButton>();
-        (button.OnClick ??= new UnityEngine.UI.Button.ButtonClickedEvent()).AddListener((Action)Use);
-    }
-
-    public float CanUse(GameData.OFKOJOKOOAK pc, out bool canUse, out bool couldUse)
-    {
-        float distance = Vector2.Distance(pc.HGBCDDFNCAC.GetTruePosition(), transform.position);
-        couldUse = true;
-        canUse = distance <= usableDistance;
-        return distance;
-    }
-
-    public void Use()
-    {
-        CanUse(PlayerControl.LocalPlayer.JCLEEAHKPKG, out bool canUse, out _);
-        if (!canUse) return;
         if (MapBehaviour.Instance == null) MapBehaviour.Instance = new GameObject("MapBehaviour").AddComponent<MapBehaviour>();
         MapBehaviour.Instance.ShowCountOverlay();
     }
