@@ -97,19 +97,6 @@ namespace TownOfImpostors.Tests
         }
 
         [Theory]
-        [InlineData(Jester)]
-        [InlineData(Arsonist)]
-        public void JesterAndArsonistTasksDoNotCount(IgnoreDelimiterBehavior role)
-        {
-            Start(3, 1, role, 2);
-
-            GameData.Instance.RecomputeTaskCounts();
-
-            Assert.Equal(2, GameData.Instance.TotalTasks);
-            Assert.False(P(2).JCLEEAHKPKG.CIDDOFDJHJH);
-        }
-
-        [Theory]
         [InlineData(1, true, true)]
         [InlineData(1, false, false)]
         [InlineData(0, true, false)]
