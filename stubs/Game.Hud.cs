@@ -24,20 +24,14 @@ public class HudManager : DestroyableSingleton<HudManager>
     internal override void OnAdded()
     {
         base.OnAdded();
-        KillButton = Child("KillButton").AddComponent<KillButtonManager>();
-        ReportButton = Child("ReportButton").AddComponent<ReportButtonManager>();
-        ShadowQuad = Child("ShadowQuad").AddComponent<MeshRenderer>();
-        Chat = Child("ChatUi").AddComponent<ChatController>();
-        GameSettings = Child("GameSettings").AddComponent<TextRenderer>();
-        roomTracker = Child("RoomTracker").AddComponent<RoomTracker>();
-        Child("PingTracker").AddComponent<PingTracker>();
-        Child("MenuButton").AddComponent<PassiveButton>();
-    }
-    private GameObject Child(string childName)
-    {
-        var child = new GameObject(childName);
-        child.transform.SetParent(transform, false);
-        return child;
+        KillButton = AddChild<KillButtonManager>("KillButton");
+        ReportButton = AddChild<ReportButtonManager>("ReportButton");
+        ShadowQuad = AddChild<MeshRenderer>("ShadowQuad");
+        Chat = AddChild<ChatController>("ChatUi");
+        GameSettings = AddChild<TextRenderer>("GameSettings");
+        roomTracker = AddChild<RoomTracker>("RoomTracker");
+        AddChild<PingTracker>("PingTracker");
+        AddChild<PassiveButton>("MenuButton");
     }
 
     public void Start()
@@ -81,9 +75,7 @@ public class KillButtonManager : MonoBehaviour
     {
         base.OnAdded();
         renderer = GetComponent<SpriteRenderer>() ?? gameObject.AddComponent<SpriteRenderer>();
-        var timer = new GameObject("TimerText");
-        timer.transform.SetParent(transform, false);
-        TimerText = timer.AddComponent<TextRenderer>();
+        TimerText = AddChild<TextRenderer>("TimerText");
         gameObject.AddComponent<PassiveButton>().OnClick.AddListener((Action)PerformKill);
     }
 
@@ -164,9 +156,7 @@ public class GameStartManager : DestroyableSingleton<GameStartManager>
     internal override void OnAdded()
     {
         base.OnAdded();
-        var roomName = new GameObject("GameRoomName");
-        roomName.transform.SetParent(transform, false);
-        GameRoomName = roomName.AddComponent<TextRenderer>();
+        GameRoomName = AddChild<TextRenderer>("GameRoomName");
     }
 
     public void Start()
@@ -183,9 +173,7 @@ public class TextBox : MonoBehaviour
     internal override void OnAdded()
     {
         base.OnAdded();
-        var output = new GameObject("Text");
-        output.transform.SetParent(transform, false);
-        outputText = output.AddComponent<TextRenderer>();
+        outputText = AddChild<TextRenderer>("Text");
     }
 
     public void SetText(string input, string inputCompo = "")
@@ -287,13 +275,6 @@ public class OptionBehaviour : MonoBehaviour
     public virtual int GetInt() => 0;
     public virtual bool GetBool() => false;
 
-    protected GameObject AddChild(string childName)
-    {
-        var child = new GameObject(childName);
-        child.transform.SetParent(transform, false);
-        return child;
-    }
-
     // The row's title through the translation table when one exists.
     protected string TitleString()
     {
@@ -315,10 +296,10 @@ public class NumberOption : OptionBehaviour
     internal override void OnAdded()
     {
         base.OnAdded();
-        TitleText = AddChild("Title_TMP").AddComponent<TextRenderer>();
-        ValueText = AddChild("Value_TMP").AddComponent<TextRenderer>();
-        AddChild("MinusButton").AddComponent<PassiveButton>();
-        AddChild("PlusButton").AddComponent<PassiveButton>();
+        TitleText = AddChild<TextRenderer>("Title_TMP");
+        ValueText = AddChild<TextRenderer>("Value_TMP");
+        AddChild<PassiveButton>("MinusButton");
+        AddChild<PassiveButton>("PlusButton");
     }
 
     public void OnEnable()
@@ -341,10 +322,10 @@ public class ToggleOption : OptionBehaviour
     internal override void OnAdded()
     {
         base.OnAdded();
-        TitleText = AddChild("Title_TMP").AddComponent<TextRenderer>();
-        CheckMark = AddChild("CheckBox").AddComponent<SpriteRenderer>();
+        TitleText = AddChild<TextRenderer>("Title_TMP");
+        CheckMark = AddChild<SpriteRenderer>("CheckBox");
         CheckMark.enabled = false;
-        AddChild("Background").AddComponent<SpriteRenderer>();
+        AddChild<SpriteRenderer>("Background");
         gameObject.AddComponent<PassiveButton>();
         gameObject.AddComponent<BoxCollider2D>();
     }

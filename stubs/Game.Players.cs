@@ -47,17 +47,10 @@ public class PlayerControl : InnerNet.InnerNetObject
         gameObject.AddComponent<SpriteAnim>();
         NetTransform = gameObject.AddComponent<CustomNetworkTransform>();
         MyPhysics = gameObject.AddComponent<PlayerPhysics>();
-        nameText = NewChild("Names").AddComponent<TextRenderer>();
-        HatRenderer = NewChild("HatParent").AddComponent<HatParent>();
+        nameText = AddChild<TextRenderer>("Names");
+        HatRenderer = AddChild<HatParent>("HatParent");
         KillAnimations = new KillAnimation[] { new KillAnimation() };
         AllPlayerControls.Add(this);
-    }
-
-    private GameObject NewChild(string childName)
-    {
-        var child = new GameObject(childName);
-        child.transform.SetParent(transform, false);
-        return child;
     }
 
     // Shows the looks the player info holds.
@@ -204,9 +197,7 @@ public class PlayerPhysics : MonoBehaviour
     internal override void OnAdded()
     {
         NDIJGONKPMC = GetComponent<SpriteAnim>() ?? gameObject.AddComponent<SpriteAnim>();
-        var skin = new GameObject("Skin");
-        skin.transform.SetParent(transform, false);
-        Skin = skin.AddComponent<SkinLayer>();
+        Skin = AddChild<SkinLayer>("Skin");
     }
 
     public void SetSkin(uint skinId) => Skin.MPEPCGDPFOD(skinId, GetComponent<SpriteRenderer>()?.flipX ?? false);
@@ -288,9 +279,7 @@ public class PetBehaviour : MonoBehaviour
     internal override void OnAdded()
     {
         rend = gameObject.AddComponent<SpriteRenderer>();
-        var shadow = new GameObject("Shadow");
-        shadow.transform.SetParent(transform, false);
-        shadowRend = shadow.AddComponent<SpriteRenderer>();
+        shadowRend = AddChild<SpriteRenderer>("Shadow");
     }
 }
 
@@ -313,15 +302,8 @@ public class HatParent : MonoBehaviour
 
     internal override void OnAdded()
     {
-        FrontLayer = NewLayer("Front");
-        BackLayer = NewLayer("Back");
-    }
-
-    private SpriteRenderer NewLayer(string layerName)
-    {
-        var layer = new GameObject(layerName);
-        layer.transform.SetParent(transform, false);
-        return layer.AddComponent<SpriteRenderer>();
+        FrontLayer = AddChild<SpriteRenderer>("Front");
+        BackLayer = AddChild<SpriteRenderer>("Back");
     }
 
     public void SetHat(uint hatId, int color)

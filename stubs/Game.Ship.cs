@@ -282,8 +282,7 @@ public class MeetingHud : InnerNet.InnerNetObject
         Instance = this;
         DHCOPOOJCLN = PlayerControl.AllPlayerControls.Where(p => p.JCLEEAHKPKG != null).Select(p =>
         {
-            PlayerVoteArea area = new GameObject("PlayerVoteArea").AddComponent<PlayerVoteArea>();
-            area.transform.SetParent(transform, false);
+            PlayerVoteArea area = AddChild<PlayerVoteArea>("PlayerVoteArea");
             area.NameText.Text = p.JCLEEAHKPKG.JCLLONBMJCP;
             return area;
         }).ToArray();
@@ -311,8 +310,7 @@ public class PlayerVoteArea : MonoBehaviour
     internal override void OnAdded()
     {
         base.OnAdded();
-        NameText = new GameObject("NameText").AddComponent<TextRenderer>();
-        NameText.transform.SetParent(transform, false);
+        NameText = AddChild<TextRenderer>("NameText");
     }
 }
 
@@ -345,10 +343,8 @@ public class EndGameManager : DestroyableSingleton<EndGameManager>
     internal override void OnAdded()
     {
         base.OnAdded();
-        WinText = new GameObject("WinText").AddComponent<TextRenderer>();
-        WinText.transform.SetParent(transform, false);
-        BackgroundBar = new GameObject("BackgroundBar").AddComponent<SpriteRenderer>();
-        BackgroundBar.transform.SetParent(transform, false);
+        WinText = AddChild<TextRenderer>("WinText");
+        BackgroundBar = AddChild<SpriteRenderer>("BackgroundBar");
     }
 
     // SetEverythingUp: the banner tells the local player whether they are among the winners.
@@ -390,12 +386,9 @@ public class IntroCutscene : MonoBehaviour
     internal override void OnAdded()
     {
         base.OnAdded();
-        Title = new GameObject("Title").AddComponent<TextRenderer>();
-        Title.transform.SetParent(transform, false);
-        ImpostorText = new GameObject("ImpostorText").AddComponent<TextRenderer>();
-        ImpostorText.transform.SetParent(transform, false);
-        BackgroundBar = new GameObject("BackgroundBar").AddComponent<SpriteRenderer>();
-        BackgroundBar.transform.SetParent(transform, false);
+        Title = AddChild<TextRenderer>("Title");
+        ImpostorText = AddChild<TextRenderer>("ImpostorText");
+        BackgroundBar = AddChild<SpriteRenderer>("BackgroundBar");
     }
 
     // The CoBegin coroutine: shows the local player's side; the team shown is yourTeam.

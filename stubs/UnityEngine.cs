@@ -192,6 +192,14 @@ namespace UnityEngine
 
         internal virtual void OnAdded() { }
 
+        // For the stand-ins' prefabs: a new child object of this one, holding a new T.
+        internal T AddChild<T>(string childName) where T : Component
+        {
+            var child = new GameObject(childName);
+            child.transform.SetParent(transform, false);
+            return child.AddComponent<T>();
+        }
+
         internal override void OnDestroyObject()
         {
             base.OnDestroyObject();
