@@ -195,8 +195,8 @@ namespace TownOfImpostors.Tests
             Assert.Equal(option == 1, tagInitializer.RateSingleton());
         }
 
-        // The console each agent button clicks (Val's pairing).
-        private static readonly string[] s_Consoles = { "MapConsole", "panel_vitals", "task_cams", "SurvLogConsole" };
+        // The console each agent button clicks: admin, cameras, door log, vitals.
+        private static readonly string[] s_Consoles = { "MapConsole", "task_cams", "SurvLogConsole", "panel_vitals" };
 
         private static PrinterPropertyWriter AgentButton(int index) => new PrinterPropertyWriter[]
             { m_RepositoryInitializer, m_ComparatorInitializer, m_RuleInitializer, itemInitializer }[index];
@@ -298,7 +298,7 @@ namespace TownOfImpostors.Tests
         [InlineData(1, false, "尸体未被移动。")]
         [InlineData(1, true, "尸体曾被拖动。")]
         [InlineData(0, true, "")]
-        public void DetectiveReportAddsTheDeathClueToTheLocalChat(byte extra, bool dragged, string clue)
+        public void DetectiveReportAddsTheDeathClueToTheLocalChatAndAnEmergencyMeetingNone(byte extra, bool dragged, string clue)
         {
             Match(4, 1, (Detective, 0));
             Lobby.SetOption(ExtraInformationOnReport, extra);
@@ -308,6 +308,11 @@ namespace TownOfImpostors.Tests
             Lobby.Report(Host.Player(0), Host.Player(2));
 
             Assert.Equal("Player0: 尸体报告：Player2 死于 0 秒前。" + clue, Lobby.Hud.Chat.Lines.Last());
+
+            // An emergency meeting reports no body and adds no clue.
+            int lines = Lobby.Hud.Chat.Lines.Count;
+            Lobby.Report(Host.Player(0), null);
+            Assert.Equal(lines, Lobby.Hud.Chat.Lines.Count);
         }
 
         [Theory]

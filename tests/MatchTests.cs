@@ -127,7 +127,7 @@ namespace TownOfImpostors.Tests
 
             Assert.Equal(P(2), GlobalParserProperty._List);
             Assert.Equal(P(3).JCLEEAHKPKG, PropertyTokenModel.m_Authentication);
-            string[] consoles = { "panel_vitals", "task_cams", "SurvLogConsole", "MapConsole" };
+            string[] consoles = { "task_cams", "SurvLogConsole", "panel_vitals", "MapConsole" };
             Assert.Equal(consoles.Concat(consoles), new Component[] { Val.annotation, Val._Writer, Val.composer, Val.iterator,
                 Val._Message, Val.m_Customer, Val._Page, Val._Mapper }.Select(c => c.name));
             Assert.Equal(15f, setterInitializer._InterpreterInitializer);

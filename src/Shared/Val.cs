@@ -40,25 +40,25 @@ namespace TownOfImpostors.Shared
                 // VITALS CONSOLE
                 if (array[i].useIcon == ImageNames.VitalsIcon || (i == 2 && array[i].useIcon == ImageNames.UseIcon && PlayerControl.GameOptions.MapId == 3))
                 {
-                    annotation = array[i];
+                    composer = array[i];
                     // GetComponent gives null when the console has no PassiveButton.
-                    _Message = array[i].gameObject.GetComponent<PassiveButton>();
+                    _Page = array[i].gameObject.GetComponent<PassiveButton>();
                     continue;
                 }
 
                 // CAMERAS
                 if (array[i].useIcon == ImageNames.CamerasIcon)
                 {
-                    _Writer = array[i];
-                    m_Customer = array[i].gameObject.GetComponent<PassiveButton>();
+                    annotation = array[i];
+                    _Message = array[i].gameObject.GetComponent<PassiveButton>();
                     continue;
                 }
 
                 // DOORLOG CONSOLE
                 if (array[i].useIcon == ImageNames.DoorLogsIcon || (i == 1 && array[i].useIcon == ImageNames.UseIcon))
                 {
-                    composer = array[i];
-                    _Page = array[i].gameObject.GetComponent<PassiveButton>();
+                    _Writer = array[i];
+                    m_Customer = array[i].gameObject.GetComponent<PassiveButton>();
                     continue;
                 }
             }
