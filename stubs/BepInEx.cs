@@ -26,18 +26,13 @@ namespace BepInEx.Logging
 
         // Every line logged, in order; the host's console shows the same.
         public List<string> Lines { get; } = new List<string>();
-        public event Action<LogLevel, object> LogEvent;
 
         public void Log(LogLevel level, object data)
         {
             Lines.Add($"[{level}:{SourceName}] {data}");
-            LogEvent?.Invoke(level, data);
         }
         public void LogMessage(object data) => Log(LogLevel.Message, data);
-        public void LogInfo(object data) => Log(LogLevel.Info, data);
-        public void LogWarning(object data) => Log(LogLevel.Warning, data);
         public void LogError(object data) => Log(LogLevel.Error, data);
-        public void LogDebug(object data) => Log(LogLevel.Debug, data);
     }
 }
 
@@ -45,8 +40,6 @@ namespace BepInEx.Configuration
 {
     public class ConfigEntry<T>
     {
-        public ConfigEntry(T value) { Value = value; }
-        public T Value { get; set; }
     }
 }
 

@@ -271,7 +271,6 @@ public class OptionBehaviour : MonoBehaviour
     public StringNames Title;
     public Il2CppSystem.Action<OptionBehaviour> OnValueChanged;
 
-    public virtual float GetFloat() => 0f;
     public virtual int GetInt() => 0;
     public virtual bool GetBool() => false;
 
@@ -309,7 +308,6 @@ public class NumberOption : OptionBehaviour
         enabled = true;
     }
 
-    public override float GetFloat() => Value;
     public override int GetInt() => (int)Value;
 }
 

@@ -38,7 +38,6 @@ public class PlayerControl : InnerNet.InnerNetObject
     public Il2CppReferenceArray<KillAnimation> KillAnimations;
     public AudioClip KillSfx = new AudioClip();
     public bool inVent;
-    public float killTimer;
 
     // Awake: the prefab's parts, and the player joins AllPlayerControls.
     internal override void OnAdded()
@@ -67,7 +66,7 @@ public class PlayerControl : InnerNet.InnerNetObject
     }
 
     public Vector2 GetTruePosition() => transform.position;
-    public void SetKillTimer(float time) => killTimer = time;
+    public void SetKillTimer(float time) { }
 
     public void SetName(string name, bool dontCensor) => nameText.Text = name;
     public void SetColor(int bodyColor)
@@ -366,12 +365,8 @@ public enum KAPJFCMEBJE { Exile = 0, Kill = 1, Disconnect = 2 }
 // TaskTypes (the game's order)
 public enum CBFIAGIGOFA
 {
-    SubmitScan, PrimeShields, FuelEngines, ChartCourse, StartReactor, SwipeCard, ClearAsteroids, UploadData,
-    InspectSample, EmptyChute, EmptyGarbage, AlignEngineOutput, FixWiring, CalibrateDistributor, DivertPower,
-    UnlockManifolds, ResetReactor, FixLights, CleanO2Filter, FixComms, RestoreOxy, StabilizeSteering,
-    AssembleArtifact, SortSamples, MeasureWeather, EnterIdCode, BuyBeverage, ProcessData, RunDiagnostics,
-    WaterPlants, MonitorOxygen, StoreArtifacts, FillCanisters, ActivateWeatherNodes, InsertKeys, ResetSeismic,
-    StopCharles,
+    SubmitScan = 0, FuelEngines = 2, UploadData = 7, ResetReactor = 16, FixLights = 17, FixComms = 19, RestoreOxy = 20,
+    ResetSeismic = 35, StopCharles = 36,
 }
 
 // Palette: the 12 classic body colours and their shadows.

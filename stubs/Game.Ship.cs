@@ -202,10 +202,9 @@ public class PlayerTask : MonoBehaviour
     public bool IsComplete;
     public Minigame MinigamePrefab;
     public uint Id { get; private set; }
-    public PlayerControl Owner { get; private set; }
     // set_Id / set_Owner
     public void GJAPPOMNAIO(uint id) => Id = id;
-    public void IAIHFLJJGNN(PlayerControl owner) => Owner = owner;
+    public void IAIHFLJJGNN(PlayerControl owner) { }
     public Minigame GetMinigamePrefab() => MinigamePrefab;
 }
 
@@ -222,8 +221,7 @@ public class ImportantTextTask : PlayerTask
 public class Minigame : MonoBehaviour
 {
     public Console Console;
-    public PlayerTask MyTask;
-    public virtual void Begin(PlayerTask task) => MyTask = task;
+    public virtual void Begin(PlayerTask task) { }
     public virtual void Close() => Destroy(gameObject);
 }
 
@@ -263,9 +261,8 @@ public class MapRoom : MonoBehaviour
 
 public class NoShadowBehaviour : MonoBehaviour
 {
-    public bool didHit;
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void LateUpdate() => didHit = false;
+    public void LateUpdate() { }
 }
 
 public class MeetingHud : InnerNet.InnerNetObject
@@ -273,7 +270,6 @@ public class MeetingHud : InnerNet.InnerNetObject
     public static MeetingHud Instance;
     // playerStates
     public Il2CppReferenceArray<PlayerVoteArea> DHCOPOOJCLN = new PlayerVoteArea[0];
-    public float discussionTimer;
 
     // Opens the meeting with one vote area per player, named after the player.
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -289,7 +285,7 @@ public class MeetingHud : InnerNet.InnerNetObject
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void Update() => discussionTimer += Time.deltaTime;
+    public void Update() { }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Close()
@@ -408,7 +404,7 @@ public class IntroCutscene : MonoBehaviour
             __4__this.Title.Text = impostor ? "Impostor" : "Crewmate";
             __4__this.Title.Color = color;
             __4__this.BackgroundBar.material.SetColor("_Color", color);
-            __4__this.ImpostorText.Text = impostors == 1 ? "There is 1 Impostor among us" : $"There are {impostors} Impostors among us";
+            __4__this.ImpostorText.Text = impostors == 1 ? "There is 1 Impostor aboard" : $"There are {impostors} Impostors aboard";
             __4__this.ImpostorText.gameObject.SetActive(!impostor);
             return false;
         }

@@ -20,12 +20,7 @@ namespace Hazel
         public SendOption SendOption { get; }
         public int Length => (int)m_Stream.Length;
 
-        public void Write(bool value) => m_Writer.Write(value);
         public void Write(byte value) => m_Writer.Write(value);
-        public void Write(sbyte value) => m_Writer.Write(value);
-        public void Write(int value) => m_Writer.Write(value);
-        public void Write(uint value) => m_Writer.Write(value);
-        public void Write(ushort value) => m_Writer.Write(value);
         public void Write(float value) => m_Writer.Write(value);
         public void Write(string value) { byte[] bytes = Encoding.UTF8.GetBytes(value); WritePacked(bytes.Length); m_Writer.Write(bytes); }
         public void WriteBytesAndSize(byte[] bytes) { WritePacked(bytes.Length); m_Writer.Write(bytes); }
@@ -41,7 +36,6 @@ namespace Hazel
             } while (value > 0);
         }
         public byte[] ToByteArray(bool includeHeader = false) => m_Stream.ToArray();
-        public void Recycle() { }
     }
 
     public class MessageReader
@@ -52,18 +46,12 @@ namespace Hazel
 
         public int Position { get; set; }
         public int Length => m_Buffer.Length;
-        public int BytesRemaining => m_Buffer.Length - Position;
 
         public byte ReadByte()
         {
             if (Position >= m_Buffer.Length) throw new EndOfStreamException();
             return m_Buffer[Position++];
         }
-        public bool ReadBoolean() => ReadByte() != 0;
-        public sbyte ReadSByte() => (sbyte)ReadByte();
-        public ushort ReadUInt16() => BitConverter.ToUInt16(ReadBytes(2), 0);
-        public int ReadInt32() => BitConverter.ToInt32(ReadBytes(4), 0);
-        public uint ReadUInt32() => BitConverter.ToUInt32(ReadBytes(4), 0);
         public float ReadSingle() => BitConverter.ToSingle(ReadBytes(4), 0);
         public string ReadString() => Encoding.UTF8.GetString(ReadBytes(ReadPackedInt32()));
         public byte[] ReadBytesAndSize() => ReadBytes(ReadPackedInt32());
@@ -86,6 +74,5 @@ namespace Hazel
                 if ((b & 0x80) == 0) return value;
             }
         }
-        public void Recycle() { }
     }
 }

@@ -31,7 +31,6 @@ namespace UnhollowerBaseLib
         internal static object FromPointer(IntPtr pointer) => s_Objects.TryGetValue(pointer, out object o) ? o : null;
 
         public T Cast<T>() where T : Il2CppObjectBase => (T)(object)this;
-        public T TryCast<T>() where T : Il2CppObjectBase => this as T;
     }
 
     public class Il2CppArrayBase<T> : Il2CppObjectBase, IEnumerable<T>

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
         public readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => m_Calls.Add(call);
         public void AddListener(System.Action call) => m_Calls.Add(new UnityAction(call));
-        public void RemoveAllListeners() => m_Calls.Clear();
-        public int GetPersistentEventCount() => 0;
         public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
     }
 }

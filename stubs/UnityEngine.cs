@@ -14,7 +14,6 @@ namespace UnityEngine
         private string m_Name = "";
 
         public virtual string name { get => m_Name; set => m_Name = value; }
-        public HideFlags hideFlags { get; set; }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -33,12 +32,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)CloneObject(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)CloneObject(original, parent);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)CloneObject(original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)CloneObject(original, null);
-            (clone as GameObject ?? (clone as Component)?.gameObject)?.transform.SetPosition(position);
-            return clone;
-        }
 
         private static Object CloneObject(Object original, Transform parent)
         {
@@ -71,9 +64,7 @@ namespace UnityEngine
             if (obj is null || obj.m_Destroyed) return;
             obj.OnDestroyObject();
         }
-        public static void Destroy(Object obj, float t) => Destroy(obj);
         public static void DestroyImmediate(Object obj) => Destroy(obj);
-        public static void DontDestroyOnLoad(Object target) { }
 
         internal virtual void OnDestroyObject() => m_Destroyed = true;
         internal Object CloneShallow() => (Object)MemberwiseClone();
@@ -82,8 +73,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
             => GameObject.s_All.Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components.OfType<T>()).ToArray();
     }
-
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontUnloadUnusedAsset = 32 }
 
     public class ScriptableObject : Object { }
 
@@ -100,15 +89,10 @@ namespace UnityEngine
             m_Components.Add(new Transform { m_GameObject = this });
             s_All.Add(this);
         }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components) AddComponent(type);
-        }
 
         public Transform transform => (Transform)m_Components[0];
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && !m_Destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -146,7 +130,7 @@ namespace UnityEngine
 
         internal GameObject CloneHierarchy(Dictionary<Object, Object> map)
         {
-            var clone = new GameObject(name) { layer = layer, tag = tag, m_Active = m_Active };
+            var clone = new GameObject(name) { layer = layer, m_Active = m_Active };
             map[this] = clone;
             map[transform] = clone.transform;
             clone.transform.localPosition = transform.localPosition;
@@ -181,7 +165,6 @@ namespace UnityEngine
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.transform;
         public override string name { get => m_GameObject?.name; set { if (m_GameObject != null) m_GameObject.name = value; } }
-        public string tag => m_GameObject.tag;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
@@ -221,7 +204,6 @@ namespace UnityEngine
             while (routine.MoveNext()) { }
             return new Coroutine();
         }
-        public void StopAllCoroutines() { }
     }
 
     public sealed class Coroutine { }
@@ -234,7 +216,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public Quaternion rotation { get => localRotation; set => localRotation = value; }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 eulerAngles { get => localEulerAngles; set => localEulerAngles = value; }
         public Vector3 position
@@ -242,11 +223,8 @@ namespace UnityEngine
             get => m_Parent == null ? localPosition : m_Parent.position + localPosition;
             set => localPosition = m_Parent == null ? value : value - m_Parent.position;
         }
-        internal void SetPosition(Vector3 value) => position = value;
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
-        public Transform root => m_Parent == null ? this : m_Parent.root;
-        public int childCount => m_Children.Count;
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -269,8 +247,6 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string n) => Find(n);
-        public void SetAsFirstSibling() { }
-        public void Rotate(Vector3 eulers) => localEulerAngles += eulers;
         public System.Collections.IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
     }
 
@@ -278,16 +254,14 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         // As in Unity, reading material gives the renderer its own copy of a material it does not
-        // own yet (one handed to it, or shared with a clone); sharedMaterial is never copied.
+        // own yet (one handed to it, or shared with a clone).
         private Material m_Material = new Material();
         public Material material
         {
             get { if (m_Material == null || m_Material.m_Owner != this) m_Material = new Material(m_Material ?? new Material()) { m_Owner = this }; return m_Material; }
             set => m_Material = value;
         }
-        public Material sharedMaterial { get => m_Material; set => m_Material = value; }
         public int sortingOrder { get; set; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -301,24 +275,16 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string n) => new Shader { name = n };
-    }
-
     public class Material : Object
     {
         private readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
         internal Renderer m_Owner;
         public Material() { }
-        public Material(Material source) { foreach (var pair in source.m_Values) m_Values[pair.Key] = pair.Value; shader = source.shader; }
-        public Material(Shader shader) { this.shader = shader; }
-        public Shader shader { get; set; }
+        public Material(Material source) { foreach (var pair in source.m_Values) m_Values[pair.Key] = pair.Value; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public void SetColor(string propertyName, Color value) => m_Values[propertyName] = value;
         public Color GetColor(string propertyName) => m_Values.TryGetValue(propertyName, out object v) ? (Color)v : Color.white;
         public void SetFloat(string propertyName, float value) => m_Values[propertyName] = value;
-        public float GetFloat(string propertyName) => m_Values.TryGetValue(propertyName, out object v) ? (float)v : 0f;
     }
 
     public class Texture : Object
@@ -327,7 +293,7 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
+    public enum TextureFormat { ARGB32 = 5 }
 
     public sealed class Texture2D : Texture
     {
@@ -339,18 +305,15 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-            => new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+            => new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
     }
 
     public class Animator : Behaviour
     {
-        public float speed { get; set; } = 1f;
     }
 
     public class Collider2D : Behaviour
@@ -360,16 +323,10 @@ namespace UnityEngine
     }
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
-    }
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius { get; set; } = 0.5f;
+        public Vector2 size { get; set; } = new Vector2(1f, 1f);
     }
     public sealed class Rigidbody2D : Component
     {
-        public bool isKinematic { get; set; }
-        public Vector2 velocity { get; set; }
         public float gravityScale { get; set; }
     }
 
@@ -396,33 +353,24 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; set; } = 0.02f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; set; }
     }
 
     public static class Input
     {
-        // Keys pressed this frame and keys held; the host (or a test) fills them.
+        // Keys pressed this frame; the host (or a test) fills them.
         public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
-        public static readonly HashSet<KeyCode> KeysHeld = new HashSet<KeyCode>();
         public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => KeysHeld.Contains(key) || KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
     }
 
     public enum KeyCode
     {
-        None = 0, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        LeftShift = 304, LeftControl = 306, Mouse0 = 323,
+        Alpha1 = 49, Alpha2, Alpha3, Alpha4, Q = 113, X = 120, Z = 122, Keypad0 = 256,
     }
 
     public static class Random
     {
         private static System.Random s_Random = new System.Random();
-        public static void InitState(int seed) => s_Random = new System.Random(seed);
         public static float value => (float)s_Random.NextDouble();
         public static float Range(float min, float max) => min + (float)s_Random.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
@@ -440,7 +388,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Rad2Deg = 57.29578f;
-        public const float Deg2Rad = PI / 180f;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
@@ -454,8 +401,6 @@ namespace UnityEngine
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
     }
 
@@ -465,9 +410,6 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public float this[int index] => index == 0 ? x : index == 1 ? y : throw new IndexOutOfRangeException();
         public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
-        public static Vector2 up => new Vector2(0f, 1f);
-        public static Vector2 right => new Vector2(1f, 0f);
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
         public Vector2 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
@@ -495,8 +437,6 @@ namespace UnityEngine
         public float this[int index] => index == 0 ? x : index == 1 ? y : index == 2 ? z : throw new IndexOutOfRangeException();
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
-        public static Vector3 up => new Vector3(0f, 1f, 0f);
-        public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
@@ -522,7 +462,6 @@ namespace UnityEngine
         public static Quaternion identity => new Quaternion();
         public static Quaternion Euler(float x, float y, float z) => new Quaternion { m_Z = z };
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
-        public static Quaternion AngleAxis(float angle, Vector3 axis) => Euler(0f, 0f, angle * axis.z);
         public Vector3 eulerAngles => new Vector3(0f, 0f, ((m_Z % 360f) + 360f) % 360f);
     }
 
@@ -532,27 +471,13 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     }
 
-    public struct Bounds
-    {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size * 0.5f;
-    }
-
     public struct Color
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
-        public static Color yellow => new Color(1f, 0.9215686f, 0.01568628f, 1f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => gray;
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);

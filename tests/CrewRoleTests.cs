@@ -8,6 +8,7 @@ using UnityEngine;
 using Xunit;
 using static TownOfImpostors.Exporters.IgnoreDelimiterBehavior;
 using static TownOfImpostors.Shared.ServerInitializer;
+using static TownOfImpostors.Tests.Host;
 using static TownOfImpostors.Writers.BaseInitializer;
 using Object = UnityEngine.Object;
 
@@ -15,11 +16,7 @@ namespace TownOfImpostors.Tests
 {
     public class CrewRoleTests
     {
-        private static void Place(int player, float x, float y = 0f) => Host.Player(player).transform.position = new Vector3(x, y, 0f);
-
         private static bool Sent(int since, byte callId, params byte[] bytes) => Host.SentSince(since).Any(m => m.CallId == callId && m.Bytes.SequenceEqual(bytes));
-
-        private static void Click(PrinterPropertyWriter button) => button.m_ContextInitializer.GetComponentInChildren<PassiveButton>().OnClick.Invoke();
 
         private static Color RoleColour(IgnoreDelimiterBehavior role) => Classes.AttrClass.candidate[role].m_TaskOrder.attrInitializer;
 

@@ -6,6 +6,7 @@ using TownOfImpostors.Consumers;
 using TownOfImpostors.Example;
 using TownOfImpostors.Exporters;
 using TownOfImpostors.Writers;
+using UnityEngine;
 using Xunit;
 
 // The plug-in and the stand-ins keep their state in statics, so the tests run one at a time.
@@ -59,6 +60,9 @@ namespace TownOfImpostors.Tests
             => AmongUsClient.Instance.SentRpcs.Skip(count).Select(m => (m.CallId, m.Bytes)).ToList();
 
         public static PlayerControl Player(int index) => Lobby.Players[index];
+        public static void Place(int player, float x, float y = 0f) => Player(player).transform.position = new Vector3(x, y, 0f);
+        public static void Click(PrinterPropertyWriter button) => Click(button.m_ContextInitializer);
+        public static void Click(KillButtonManager button) => button.GetComponent<PassiveButton>().OnClick.Invoke();
         public static bool IsDead(int index) => Lobby.Players[index].JCLEEAHKPKG.FGNJJFABIHJ;
     }
 }

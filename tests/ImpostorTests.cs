@@ -10,6 +10,7 @@ using TownOfImpostors.Writers;
 using UnityEngine;
 using Xunit;
 using static TownOfImpostors.Shared.ServerInitializer;
+using static TownOfImpostors.Tests.Host;
 
 namespace TownOfImpostors.Tests
 {
@@ -40,18 +41,12 @@ namespace TownOfImpostors.Tests
 
         private static byte[] SentBytes(byte callId) => Host.SentSince(s_Sent).Single(m => m.CallId == callId).Bytes;
 
-        private static void Click(PrinterPropertyWriter button) => Click(button.m_ContextInitializer);
-
-        private static void Click(KillButtonManager button) => button.GetComponent<PassiveButton>().OnClick.Invoke();
-
         private static Vent Vent(int id) => Object.FindObjectsOfType<Vent>().First(v => v.Id == id);
-
-        private static void Move(int player, float x, float y) => Host.Player(player).transform.position = new Vector3(x, y, 0f);
 
         private static DeadBody KillAndDrag()
         {
             Host.Player(0).MurderPlayer(Host.Player(1));
-            Move(0, 3.5f, 0f);
+            Place(0, 3.5f, 0f);
             Lobby.Frame();
             Click(printerInitializer);
             return Object.FindObjectOfType<DeadBody>();
@@ -63,11 +58,11 @@ namespace TownOfImpostors.Tests
             StartMatch(new[] { 0 });
             MarkSent();
             DeadBody body = KillAndDrag();
-            Move(0, 6f, 1f);
+            Place(0, 6f, 1f);
             Lobby.Frame();
             Vector3 carried = body.transform.position;
             Click(modelInitializer);
-            Move(0, 9f, 1f);
+            Place(0, 9f, 1f);
             Lobby.Frame();
 
             Assert.Equal(new Vector3(6f, 1f, 0f), carried);
@@ -81,7 +76,7 @@ namespace TownOfImpostors.Tests
         {
             StartMatch(new[] { 0 });
             Host.Player(0).MurderPlayer(Host.Player(1));
-            Move(0, 2.2f, 0f);
+            Place(0, 2.2f, 0f);
             Lobby.Frame();
             MarkSent();
             Click(printerInitializer);
@@ -95,7 +90,7 @@ namespace TownOfImpostors.Tests
         {
             StartMatch(new[] { 0 });
             DeadBody body = KillAndDrag();
-            Move(0, 0.3f, 1.5f);
+            Place(0, 0.3f, 1.5f);
             Lobby.Frame();
             MarkSent();
             Click(infoInitializer);
@@ -118,11 +113,11 @@ namespace TownOfImpostors.Tests
             StartMatch(new[] { 0 });
             Lobby.SetOption(BaseInitializer.CanVentWithBody, canVentWithBody);
             DeadBody body = KillAndDrag();
-            Move(0, 0f, 2f);
+            Place(0, 0f, 2f);
             Lobby.Frame();
             Vent(0).AFIBGDGMNEA(Host.Player(0));
             bool shownInVent = body.gameObject.activeSelf;
-            Move(0, 10f, 2f);
+            Place(0, 10f, 2f);
             Vent(1).NFFLCEOEGNF(Host.Player(0));
             Lobby.Frame();
 
@@ -155,7 +150,7 @@ namespace TownOfImpostors.Tests
             GameData.OFKOJOKOOAK data = Host.Player(1).JCLEEAHKPKG;
             (data.MFIOGLKPMGD, data.LFDAHOFPIAM, data.GKFOHNJHFOE) = (2, 5, 1);
             Host.Player(1).Start();
-            Move(0, 2.5f, 0f);
+            Place(0, 2.5f, 0f);
             Lobby.Frame();
             MarkSent();
             Click(_PoolInitializer);
@@ -230,8 +225,8 @@ namespace TownOfImpostors.Tests
             StartMatch(new[] { 0 });
             if (nearest == "body") Host.Player(0).MurderPlayer(Host.Player(1));
             if (nearest == "decoy") Host.Receive(154, new byte[] { 2 });
-            Move(2, 9f, 0f);
-            Move(0, x, 0f);
+            Place(2, 9f, 0f);
+            Place(0, x, 0f);
             Lobby.Frame();
             MarkSent();
             Click(_PoolInitializer);
@@ -268,7 +263,7 @@ namespace TownOfImpostors.Tests
         {
             StartMatch(new[] { 0 });
             Click(_AlgoInitializer);
-            Move(0, 4f, 4f);
+            Place(0, 4f, 4f);
             Lobby.Frame();
             MarkSent();
             Click(issuerInitializer);
@@ -284,8 +279,8 @@ namespace TownOfImpostors.Tests
             StartMatch(new[] { 0 }, IgnoreDelimiterBehavior.Trickster, 1);
             Host.Receive(154, new byte[] { 1 });
             GameObject decoy = GameObject.Find("Decoy");
-            Move(1, 3f, 8f);
-            Move(0, 2f, 0f);
+            Place(1, 3f, 8f);
+            Place(0, 2f, 0f);
             Lobby.Frame();
             MarkSent();
             Click(Lobby.Hud.KillButton);
@@ -304,10 +299,10 @@ namespace TownOfImpostors.Tests
         public void KillButtonTargetsADecoyOnlyWhenNearerAndInReach(float decoyX, float crewX, int target)
         {
             StartMatch(new[] { 0 }, IgnoreDelimiterBehavior.Trickster, 1);
-            Move(1, decoyX, 0f);
+            Place(1, decoyX, 0f);
             Host.Receive(154, new byte[] { 1 });
-            Move(1, 0f, 8f);
-            Move(2, crewX == 0f ? 20f : crewX, 0f);
+            Place(1, 0f, 8f);
+            Place(2, crewX == 0f ? 20f : crewX, 0f);
             if (crewX > 0f) Lobby.ChooseKillTarget();
             Lobby.Frame();
 
@@ -323,8 +318,8 @@ namespace TownOfImpostors.Tests
         {
             StartMatch(new[] { 0, 1 });
             Lobby.SetOption(BaseInitializer.ImpostorsCanKillEachOther, friendlyFire);
-            Move(1, impostorX, 0f);
-            Move(2, crewX, 0f);
+            Place(1, impostorX, 0f);
+            Place(2, crewX, 0f);
             Lobby.Frame();
             MarkSent();
             Click(Lobby.Hud.KillButton);

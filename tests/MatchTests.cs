@@ -14,17 +14,17 @@ using UnityEngine;
 using Xunit;
 using static TownOfImpostors.Exporters.IgnoreDelimiterBehavior;
 using static TownOfImpostors.Shared.ServerInitializer;
+using static TownOfImpostors.Tests.Host;
 using static TownOfImpostors.Writers.BaseInitializer;
 
 namespace TownOfImpostors.Tests
 {
     public class MatchTests
     {
-        private static PlayerControl P(int index) => Host.Player(index);
         private static List<byte> Holders(IgnoreDelimiterBehavior role) => AttrClass.candidate[role].m_RegistryOrder;
         private static AttrClass.DatabaseInitializerConsumer Info(IgnoreDelimiterBehavior role) => AttrClass.candidate[role].m_TaskOrder;
         private static List<byte> Lovers => AttrClass.m_Interpreter[ImageOrientation.Lover].identifierOrder;
-        private static string TaskText(int index) => ((ImportantTextTask)P(0).myTasks[index]).Text;
+        private static string TaskText(int index) => ((ImportantTextTask)Player(0).myTasks[index]).Text;
         private static double SecondsUntil(DateTime moment) => (moment - DateTime.UtcNow).TotalSeconds;
         private static IEnumerable<string> Winners => TempData.winners.Select(w => w.PlayerName);
         private static List<PrinterPropertyWriter> Shown => m_BroadcasterInitializer.Where(b => b.m_ContextInitializer.gameObject.activeSelf).ToList();
@@ -38,7 +38,7 @@ namespace TownOfImpostors.Tests
             Host.CreateLobby(3);
             Lobby.SetOption(SheriffChance, 100);
             Lobby.SetOption(LoversModifier, 1);
-            P(2).JCLEEAHKPKG.FGNJJFABIHJ = true;
+            Player(2).JCLEEAHKPKG.FGNJJFABIHJ = true;
             int sent = AmongUsClient.Instance.SentRpcs.Count;
 
             Lobby.DealImpostors(1);
@@ -62,8 +62,8 @@ namespace TownOfImpostors.Tests
             Host.CreateLobby(5);
             Lobby.SetOption(SheriffCount, count);
             Lobby.SetOption(SheriffChance, chance);
-            P(3).JCLEEAHKPKG.GBPMEHJFECK = true;
-            P(4).JCLEEAHKPKG.FGNJJFABIHJ = true;
+            Player(3).JCLEEAHKPKG.GBPMEHJFECK = true;
+            Player(4).JCLEEAHKPKG.FGNJJFABIHJ = true;
 
             Lobby.DealImpostors(1);
 
@@ -93,7 +93,7 @@ namespace TownOfImpostors.Tests
             Host.CreateLobby(4);
             Start(1, (role, 0));
             var intro = new IntroCutscene.MDIMNFHLFBN { __4__this = Lobby.Add<IntroCutscene>("IntroCutscene") };
-            foreach (int i in new[] { 0, 2, 3 }) intro.yourTeam.Add(P(i));
+            foreach (int i in new[] { 0, 2, 3 }) intro.yourTeam.Add(Player(i));
 
             intro.MoveNext();
 
@@ -114,8 +114,8 @@ namespace TownOfImpostors.Tests
 
             Start(1, (Agent, 0), (Agent, 2), (Sheriff, 3));
 
-            Assert.Equal(sameRoles == 1 ? Info(Agent).attrInitializer : Color.white, P(2).nameText.Color);
-            Assert.Equal(showSheriff == 1 ? Info(Sheriff).attrInitializer : Color.white, P(3).nameText.Color);
+            Assert.Equal(sameRoles == 1 ? Info(Agent).attrInitializer : Color.white, Player(2).nameText.Color);
+            Assert.Equal(showSheriff == 1 ? Info(Sheriff).attrInitializer : Color.white, Player(3).nameText.Color);
         }
 
         [Fact]
@@ -125,8 +125,8 @@ namespace TownOfImpostors.Tests
 
             Start(1, (Jester, 2), (Arsonist, 3));
 
-            Assert.Equal(P(2), GlobalParserProperty._List);
-            Assert.Equal(P(3).JCLEEAHKPKG, PropertyTokenModel.m_Authentication);
+            Assert.Equal(Player(2), GlobalParserProperty._List);
+            Assert.Equal(Player(3).JCLEEAHKPKG, PropertyTokenModel.m_Authentication);
             string[] consoles = { "task_cams", "SurvLogConsole", "panel_vitals", "MapConsole" };
             Assert.Equal(consoles.Concat(consoles), new Component[] { Val.annotation, Val._Writer, Val.composer, Val.iterator,
                 Val._Message, Val.m_Customer, Val._Page, Val._Mapper }.Select(c => c.name));
@@ -139,7 +139,7 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(4);
             Host.StartMatch(new[] { 1 }, new() { { Sheriff, new[] { 0 } } }, 0, 2);
-            P(1).MurderPlayer(P(3));
+            Player(1).MurderPlayer(Player(3));
             ValueInitializer.m_ParameterInitializer.Add(1, new ValueInitializer.IteratorOrder { m_MessageOrder = 5f, m_CustomerOrder = () => { } });
 
             Lobby.Ship.OnDestroy();
@@ -162,7 +162,7 @@ namespace TownOfImpostors.Tests
         }
 
         [Theory]
-        [InlineData(Impostor, CodeInitializer.Secondary)]
+        [InlineData(Crewmate, CodeInitializer.Secondary)]
         [InlineData(Doctor, CodeInitializer.Tertiary)]
         [InlineData(Agent, CodeInitializer.Menu)]
         [InlineData(Arsonist, CodeInitializer.ParametersMenu)]
@@ -171,7 +171,8 @@ namespace TownOfImpostors.Tests
         public void HudUpdateShowsButtonsOnlyToTheirRole(IgnoreDelimiterBehavior role, CodeInitializer? category)
         {
             Host.CreateLobby(3);
-            if (role == Impostor) Start(0, (Sheriff, 2));
+            // Crewmate: player 0 has no role of the plug-in and is the impostor.
+            if (role == Crewmate) Start(0, (Sheriff, 2));
             else Start(1, (role, 0));
 
             Lobby.Frame();
@@ -187,8 +188,8 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(3);
             Start(0, (Sheriff, 2));
-            if (dead) P(0).Die(KAPJFCMEBJE.Exile);
-            else Lobby.Report(P(0), null);
+            if (dead) Player(0).Die(KAPJFCMEBJE.Exile);
+            else Lobby.Report(Player(0), null);
 
             Lobby.Frame();
 
@@ -234,8 +235,8 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(3);
             Start(1, (role, 2));
-            if (role == Arsonist) P(1).MurderPlayer(P(0));
-            Lobby.Exile(Lobby.Report(P(2), null), P(exiled));
+            if (role == Arsonist) Player(1).MurderPlayer(Player(0));
+            Lobby.Exile(Lobby.Report(Player(2), null), Player(exiled));
 
             EndGameManager end = Lobby.End();
 
@@ -251,7 +252,7 @@ namespace TownOfImpostors.Tests
             Host.CreateLobby(4);
             Lobby.SetOption(LoversModifier, 1);
             Host.StartMatch(new[] { 1 }, new() { { Sheriff, new[] { 3 } } }, 0, 2);
-            P(1).MurderPlayer(P(3));
+            Player(1).MurderPlayer(Player(3));
 
             EndGameManager end = Lobby.End();
 
@@ -267,7 +268,7 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(4);
             Start(1, (role, 2));
-            Lobby.Exile(Lobby.Report(P(0), null), P(1));
+            Lobby.Exile(Lobby.Report(Player(0), null), Player(1));
 
             EndGameManager end = Lobby.End();
 
@@ -283,7 +284,7 @@ namespace TownOfImpostors.Tests
             Host.CreateLobby(4);
             Lobby.SetOption(ShowSheriff, showSheriff);
             Start(1, (Doctor, 0), (Sheriff, 3));
-            MeetingHud meeting = Lobby.Report(P(0), null);
+            MeetingHud meeting = Lobby.Report(Player(0), null);
 
             meeting.Update();
 
@@ -298,14 +299,14 @@ namespace TownOfImpostors.Tests
             Start(1, (Sheriff, 2));
             Host.Receive(147, new byte[] { 1, 0 });
             Host.Receive(154, new byte[] { 1 });
-            Assert.Equal("Player0", P(1).nameText.Text);
+            Assert.Equal("Player0", Player(1).nameText.Text);
             Assert.Single(FieldOrderTask._Thread);
-            MeetingHud meeting = Lobby.Report(P(0), null);
+            MeetingHud meeting = Lobby.Report(Player(0), null);
 
             // The game runs the meeting intro when the meeting opens.
-            meeting.StartCoroutine(meeting.CoIntro(P(0).JCLEEAHKPKG, null));
+            meeting.StartCoroutine(meeting.CoIntro(Player(0).JCLEEAHKPKG, null));
 
-            Assert.Equal("Player1", P(1).nameText.Text);
+            Assert.Equal("Player1", Player(1).nameText.Text);
             Assert.Empty(FieldOrderTask._Thread);
         }
 
@@ -314,7 +315,7 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(3);
             Start(1, (Sheriff, 0));
-            MeetingHud meeting = Lobby.Report(P(0), null);
+            MeetingHud meeting = Lobby.Report(Player(0), null);
 
             meeting.Close();
 
@@ -332,10 +333,10 @@ namespace TownOfImpostors.Tests
             Lobby.SetOption(GhostsUseCrewmateVision, ghostVision);
             PlayerControl.GameOptions.OJCJDCMDKKC = 0.5f;
             Start(1, (Sheriff, 2));
-            P(1).MurderPlayer(P(0));
-            if (meeting) Lobby.Report(P(2), P(0));
+            Player(1).MurderPlayer(Player(0));
+            if (meeting) Lobby.Report(Player(2), Player(0));
 
-            Assert.Equal(radius, Lobby.Ship.CalculateLightRadius(P(0).JCLEEAHKPKG));
+            Assert.Equal(radius, Lobby.Ship.CalculateLightRadius(Player(0).JCLEEAHKPKG));
         }
 
         [Theory]
@@ -346,10 +347,10 @@ namespace TownOfImpostors.Tests
             Host.CreateLobby(3);
             Lobby.SetOption(DisableBodyReporting, disabled);
             Start(1, (Sheriff, 2));
-            P(1).MurderPlayer(P(2));
+            Player(1).MurderPlayer(Player(2));
             int sent = AmongUsClient.Instance.SentRpcs.Count;
 
-            P(0).CmdReportDeadBody(P(2).JCLEEAHKPKG);
+            Player(0).CmdReportDeadBody(Player(2).JCLEEAHKPKG);
             Lobby.Frame();
 
             Assert.Equal(reported, UnityEngine.Object.FindObjectOfType<DeadBody>() == null);
@@ -366,7 +367,7 @@ namespace TownOfImpostors.Tests
             GameData.Instance.RecomputeTaskCounts();
 
             Assert.Equal(4, GameData.Instance.TotalTasks);
-            Assert.False(P(2).JCLEEAHKPKG.CIDDOFDJHJH || P(3).JCLEEAHKPKG.CIDDOFDJHJH);
+            Assert.False(Player(2).JCLEEAHKPKG.CIDDOFDJHJH || Player(3).JCLEEAHKPKG.CIDDOFDJHJH);
         }
     }
 }

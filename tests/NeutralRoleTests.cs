@@ -9,6 +9,7 @@ using TownOfImpostors.Writers;
 using UnhollowerBaseLib;
 using UnityEngine;
 using Xunit;
+using static TownOfImpostors.Tests.Host;
 
 namespace TownOfImpostors.Tests
 {
@@ -16,8 +17,6 @@ namespace TownOfImpostors.Tests
     {
         private const IgnoreDelimiterBehavior Jester = IgnoreDelimiterBehavior.Jester;
         private const IgnoreDelimiterBehavior Arsonist = IgnoreDelimiterBehavior.Arsonist;
-
-        private static PlayerControl P(int index) => Host.Player(index);
 
         private static IEnumerable<bool> Dead(int players) => Enumerable.Range(0, players).Select(Host.IsDead);
 
@@ -39,10 +38,6 @@ namespace TownOfImpostors.Tests
             Lobby.Hud.Chat.Update();
             return Lobby.Hud.Chat;
         }
-
-        private static void Click(PrinterPropertyWriter button) => button.m_ContextInitializer.GetComponent<PassiveButton>().OnClick.Invoke();
-
-        private static void Place(int player, float x, float y) => P(player).transform.position = new Vector3(x, y, 0f);
 
         // The local arsonist clicks the douse button on the nearest player and waits out the douse time.
         private static void Douse()
@@ -73,10 +68,10 @@ namespace TownOfImpostors.Tests
         {
             Start(4, 1, Jester, 2);
 
-            Lobby.Exile(Lobby.Report(P(0), null), P(exiled));
+            Lobby.Exile(Lobby.Report(Player(0), null), Player(exiled));
 
             Assert.Equal(dead, Dead(4));
-            Assert.Equal(exiled == 2, P(2).JCLEEAHKPKG.CIDDOFDJHJH);
+            Assert.Equal(exiled == 2, Player(2).JCLEEAHKPKG.CIDDOFDJHJH);
             Assert.Equal(exiled == 2, Lobby.End().WinText.Text == "小丑胜利");
         }
 
@@ -89,7 +84,7 @@ namespace TownOfImpostors.Tests
             Lobby.SetOption(BaseInitializer.CustomRoleOnEject, customRoleOnEject);
             ExileController exile = Lobby.Add<ExileController>("ExileController");
 
-            exile.Begin(P(2).JCLEEAHKPKG, false);
+            exile.Begin(Player(2).JCLEEAHKPKG, false);
 
             Assert.Equal(line, exile.completeString);
             Assert.Equal(taskLine, DestroyableSingleton<TranslationController>.PNHJJOPNHNC.GetString(StringNames.TasksRemainingPlayer, new Il2CppReferenceArray<Il2CppSystem.Object>(0)));
@@ -109,7 +104,7 @@ namespace TownOfImpostors.Tests
             console.TaskTypes = new[] { CBFIAGIGOFA.FixComms };
             console.AllowImpostor = allowImpostor;
 
-            console.CanUse(P(0).JCLEEAHKPKG, out bool canUse, out _);
+            console.CanUse(Player(0).JCLEEAHKPKG, out bool canUse, out _);
 
             Assert.Equal(usable, canUse);
         }
@@ -128,9 +123,9 @@ namespace TownOfImpostors.Tests
             Assert.Equal(0.5f, PropertyTokenModel.m_Decorator.transform.localScale.x, 3);
             Lobby.Frame(2.6f);
             Assert.False(PropertyTokenModel.m_Decorator.gameObject.activeSelf);
-            Assert.NotNull(P(2).nameText.transform.FindChild("DousedIndicator"));
-            Assert.Equal(Colour(P(2)), BodyColor(PropertyTokenModel.map[2].tagOrder));
-            Assert.Equal(Colour(P(0)), BodyColor(P(0).LNMJKMLHMIM));
+            Assert.NotNull(Player(2).nameText.transform.FindChild("DousedIndicator"));
+            Assert.Equal(Colour(Player(2)), BodyColor(PropertyTokenModel.map[2].tagOrder));
+            Assert.Equal(Colour(Player(0)), BodyColor(Player(0).LNMJKMLHMIM));
         }
 
         [Theory]
@@ -190,8 +185,8 @@ namespace TownOfImpostors.Tests
         {
             Start(4, 1, Arsonist, 2);
             Lobby.SetOption(BaseInitializer.GameContinuesWithArsonist, option);
-            P(1).MurderPlayer(P(0));
-            P(1).MurderPlayer(P(3));
+            Player(1).MurderPlayer(Player(0));
+            Player(1).MurderPlayer(Player(3));
             TempData.winners.Clear();
 
             Lobby.Ship.NBEBPPBCGLJ();
@@ -205,10 +200,10 @@ namespace TownOfImpostors.Tests
         {
             Lovers(4, new[] { 1 }, 0, 2);
 
-            MeetingHud meeting = Lobby.Report(P(0), null);
+            MeetingHud meeting = Lobby.Report(Player(0), null);
             meeting.Update();
 
-            Assert.Equal("[FF5EDCFF]相恋对象[FFFFFFFF] Player2\n", ((ImportantTextTask)P(0).myTasks[0]).Text);
+            Assert.Equal("[FF5EDCFF]相恋对象[FFFFFFFF] Player2\n", ((ImportantTextTask)Player(0).myTasks[0]).Text);
             Assert.Equal(new[] { true, false, true, false }, meeting.DHCOPOOJCLN.Select(a => a.transform.FindChild("LoverIcon") != null));
             meeting.Close();
         }
@@ -222,7 +217,7 @@ namespace TownOfImpostors.Tests
             Lobby.SetOption(BaseInitializer.LoversModifier, 1);
             Lobby.SetOption(BaseInitializer.LoversDieTogether, dieTogether);
 
-            P(1).MurderPlayer(P(2));
+            Player(1).MurderPlayer(Player(2));
 
             Assert.Equal(dead, Host.IsDead(0));
         }
@@ -234,13 +229,13 @@ namespace TownOfImpostors.Tests
         {
             Lovers(5, new[] { 1 }, 0, 2);
             Lobby.SetOption(BaseInitializer.LoversModifier, 1);
-            P(1).MurderPlayer(P(3));
-            if (threeLeft) P(1).MurderPlayer(P(4));
+            Player(1).MurderPlayer(Player(3));
+            if (threeLeft) Player(1).MurderPlayer(Player(4));
 
             EndGameManager end = Lobby.End();
 
             Assert.Equal(threeLeft, end.WinText.Text == "恋人胜利");
-            Assert.Equal(!threeLeft, P(1).JCLEEAHKPKG.CIDDOFDJHJH);
+            Assert.Equal(!threeLeft, Player(1).JCLEEAHKPKG.CIDDOFDJHJH);
         }
 
         [Fact]
@@ -282,7 +277,7 @@ namespace TownOfImpostors.Tests
         {
             ChatController chat = OpenChat(impostors, lovers);
 
-            chat.AddChat(P(sender), text);
+            chat.AddChat(Player(sender), text);
 
             Assert.Equal(line == null ? new string[0] : new[] { line }, chat.Lines);
         }
@@ -292,7 +287,7 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(3);
             Lobby.StartMatch(1);
-            P(1).MurderPlayer(P(2));
+            Player(1).MurderPlayer(Player(2));
             Color grey = AuthenticationParserProperty._Printer;
 
             Lobby.Add<MapRoom>("MapRoom").SabotageComms();

@@ -7,7 +7,6 @@ namespace TownOfImpostors.Exporters
     public enum IgnoreDelimiterBehavior
     {
         Crewmate = 0,
-        Impostor = 1,
         Sheriff = 2,
         Doctor = 3,
         Jester = 4,
