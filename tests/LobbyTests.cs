@@ -241,7 +241,7 @@ namespace TownOfImpostors.Tests
             Lobby.Create(2);
             NumberOption timer = Row<NumberOption>(OpenMenu(), SheriffKillCooldown);
 
-            IGDMNKLDEPI options = fromStream
+            _ = fromStream
                 ? IGDMNKLDEPI.BBEAAOOCKOP(new Il2CppSystem.IO.BinaryReader(new MemoryStream(buffer.ToArray())))
                 : IGDMNKLDEPI.BBEAAOOCKOP(MessageReader.Get(buffer.ToArray()));
 
