@@ -159,6 +159,17 @@ namespace TownOfImpostors.Tests
             Assert.True(tagInitializer.RateSingleton());
         }
 
+        [Fact]
+        public void ReviveMessageBringsBackAPlayerWhoseBodyIsGone()
+        {
+            DoctorNextToBody();
+            Object.Destroy(Body().gameObject);
+
+            Receive(142, new byte[] { 2, 0 });
+
+            Assert.False(Host.IsDead(2));
+        }
+
         [Theory]
         [InlineData(1, SystemTypes.MedBay, 0f, true)]
         [InlineData(1, SystemTypes.Laboratory, 20f, true)]

@@ -251,6 +251,21 @@ namespace TownOfImpostors.Tests
             Assert.Equal(new[] { "内鬼私聊", "恋人私聊" }.Single(l => l != before), Product.expression.Text);
         }
 
+        [Fact]
+        public void ChatLabelWorksBeforeTheToggleSpriteLoadsAndTheSpriteFollows()
+        {
+            Lovers(4, new[] { 0 });
+            ParserTokenModel._Template.Remove(Reponse.LoverToggleButton, out Sprite sprite);
+            Object.Destroy(Product._Indexer);
+
+            Lobby.Hud.Chat.Update();
+            Assert.Equal("内鬼私聊", Product.expression.Text);
+            ParserTokenModel._Template.Add(Reponse.LoverToggleButton, sprite);
+            Lobby.Hud.Chat.Update();
+
+            Assert.Same(sprite, Product._State.sprite);
+        }
+
         [Theory]
         [InlineData(new[] { 0 }, new int[0], "!IMPhi", "Player0: <color=red>内鬼频道: </color>hi")]
         [InlineData(new[] { 1 }, new[] { 0, 2 }, "!LOVhi", "Player0: <color=#FF5EDCFF>恋人频道: </color>hi")]
@@ -280,6 +295,20 @@ namespace TownOfImpostors.Tests
             chat.AddChat(Player(sender), text);
 
             Assert.Equal(line == null ? new string[0] : new[] { line }, chat.Lines);
+        }
+
+        [Fact]
+        public void CommsFadeRunsOnWhenABodysPlayerHasLeft()
+        {
+            Host.CreateLobby(3);
+            Lobby.StartMatch(1);
+            Player(1).MurderPlayer(Player(2));
+            PlayerControl.AllPlayerControls.Remove(Player(2));
+
+            Lobby.Add<MapRoom>("MapRoom").SabotageComms();
+            Fade();
+
+            Assert.Equal("", Player(0).nameText.Text);
         }
 
         [Fact]

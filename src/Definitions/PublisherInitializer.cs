@@ -56,6 +56,8 @@ namespace TownOfImpostors.Definitions
             var resourceStream = assembly.GetManifestResourceStream(resourceName);
             var imageData = Roles.MessageParamRole.ReadFully(resourceStream);
             TokenizerInitializer.LoadImage(texture, imageData, false);
+            // The previous toggle's sprite and texture are destroyed, so they do not pile up.
+            if (testInitializer != null) { UnityEngine.Object.Destroy(testInitializer.texture); UnityEngine.Object.Destroy(testInitializer); }
             // The pivot is centred. At 175 pixels per unit, a 175-pixel-wide image spans one world
             // unit.
             testInitializer = Sprite.Create(texture,

@@ -41,9 +41,8 @@ namespace TownOfImpostors.Exporters
             // This overrides the world position set above, relative to the typing area.
             _Indexer.transform.localPosition = new Vector3(3.7f, 2.7f, 0);
             _State = _Indexer.AddComponent<SpriteRenderer>();
-            // Indexing throws if the sprite is not loaded. The Awake postfix checks the key before
-            // calling this.
-            _State.sprite = ParserTokenModel._Template[Reponse.LoverToggleButton];
+            // Until the sprite is loaded the button has none; the Update prefix sets it later.
+            _State.sprite = ParserTokenModel._Template.GetValueOrDefault(Reponse.LoverToggleButton);
 
             var button = _Indexer.AddComponent<ButtonBehavior>();
 
@@ -100,7 +99,7 @@ namespace TownOfImpostors.Exporters
                 if (_Indexer == null)
                     SetupLoverToggleButton(__instance);
                 if (_State.sprite == null)
-                    _State.sprite = ParserTokenModel._Template[Reponse.LoverToggleButton];
+                    _State.sprite = ParserTokenModel._Template.GetValueOrDefault(Reponse.LoverToggleButton);
                 if (PlayerControl.LocalPlayer.PlayerDataNotNull())
                 {
                     // The branch order matters. Belonging to both groups shows the toggle,
@@ -179,7 +178,7 @@ namespace TownOfImpostors.Exporters
                     return true;
                 }
 
-                if (AttrClass.IsLover(PlayerControl.LocalPlayer.PlayerId) && resultsString.Contains("!LOV"))
+                if (AttrClass.IsLover(PlayerControl.LocalPlayer.PlayerId) && resultsString.StartsWith("!LOV"))
                 {
                     // This strips the first four characters, the length of "!LOV".
                     resultsString = resultsString.Remove(0, 4);

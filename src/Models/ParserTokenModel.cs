@@ -26,7 +26,7 @@ namespace TownOfImpostors.Models
                 {
                     var texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
                     var assembly = System.Reflection.Assembly.GetExecutingAssembly();
-                    var stream = assembly.GetManifestResourceStream(configInitializer.consumerInitializer);
+                    using var stream = assembly.GetManifestResourceStream(configInitializer.consumerInitializer);
                     var byteArray = MessageParamRole.ReadFully(stream);
                     TokenizerInitializer.LoadImage(texture, byteArray, false);
 

@@ -286,7 +286,7 @@ namespace TownOfImpostors.Properties
 					SpriteRenderer val = null;
 					if (_Rule.TryGetValue(list[i], out val))
 					{
-						if (val != null && (val.material != null))
+						if (val != null && (val.material != null) && list[i].GetPlayerById() != null)
 						{
 							val.material.SetColor("_BackColor", Color.Lerp(SingletonInitializerClass.GetShadowColors()[list[i].GetPlayerById().GetColorId()], _Printer, 1 - pool));
 							val.material.SetColor("_BodyColor", Color.Lerp(SingletonInitializerClass.GetPlayerColors()[list[i].GetPlayerById().GetColorId()], _Printer, 1 - pool));
@@ -336,6 +336,10 @@ namespace TownOfImpostors.Properties
 		{
 			if (pool > 0f)
 			{
+				// Counting down first, and not below 0, lets the last frame draw everything fully
+				// restored.
+				pool = Mathf.Max(pool - Time.deltaTime, 0f);
+
 				#region Render Changes
 
 				for (int i = 0; i < _Info.Count; i++)
@@ -391,7 +395,7 @@ namespace TownOfImpostors.Properties
 					SpriteRenderer val = null;
 					if (_Rule.TryGetValue(list[i], out val))
 					{
-						if (val != null && (val.material != null))
+						if (val != null && (val.material != null) && list[i].GetPlayerById() != null)
 						{
 							val.material.SetColor("_BackColor", Color.Lerp(_Printer, SingletonInitializerClass.GetShadowColors()[list[i].GetPlayerById().GetColorId()], 1 - pool));
 							val.material.SetColor("_BodyColor", Color.Lerp(_Printer, SingletonInitializerClass.GetPlayerColors()[list[i].GetPlayerById().GetColorId()], 1 - pool));
@@ -400,8 +404,6 @@ namespace TownOfImpostors.Properties
 				}
 
 				#endregion
-
-				pool -= Time.deltaTime;
 			}
 			else
 			{
@@ -470,6 +472,8 @@ namespace TownOfImpostors.Properties
 		public static void ResetEveryone()
 		{
 			setter = false;
+			// A hide fade cut short leaves scrambled names; emptied, they are restored with the rest.
+			if (pool > 0f) for (int i = 0; i < PlayerControl.AllPlayerControls.Count; i++) if (PlayerControl.AllPlayerControls[i].PlayerDataNotNull()) PlayerControl.AllPlayerControls[i].nameText.Text = "";
 			// Restarts the countdown at full length, even if a hide fade was still running.
 			pool = m_Watcher;
 		}

@@ -208,7 +208,7 @@ namespace TownOfImpostors.Roles
             PlayerControl revivingPlayer = MessageParamRole.GetPlayerById(revivingPlayerId);
 
             DeadBody deadBody = UnityEngine.Object.FindObjectsOfType<DeadBody>().FirstOrDefault(b => b.ParentId == targetPlayerId);
-            FilterInitializerConsumer.descriptorInitializer.LogMessage($"Revived Player: " + deadBody.ParentId);
+            FilterInitializerConsumer.descriptorInitializer.LogMessage($"Revived Player: " + targetPlayerId);
             if (targetRevivePlayer != null)
             {
                 List<byte> bodyInfo = MerchantClass.wrapperInitializer.Keys.ToList();
@@ -225,7 +225,7 @@ namespace TownOfImpostors.Roles
                 // Revive Player
                 targetRevivePlayer.Revive();
                 targetRevivePlayer.transform.localPosition = revivingPlayer.transform.localPosition;
-                UnityEngine.Object.Destroy(deadBody.gameObject);
+                if (deadBody != null) UnityEngine.Object.Destroy(deadBody.gameObject);
 
                 // If Local Player, remove role description text
                 if (PlayerControl.LocalPlayer.PlayerId == targetPlayerId)

@@ -6,7 +6,7 @@ namespace TownOfImpostors.Roles
     /// The debugger shows the pair in the same "{ value = ..., order = ... }" form that ToString
     /// produces.
     /// </summary>
-    [DebuggerDisplay("\\{ value = {value}, order = {order} }")]
+    [DebuggerDisplay("\\{ value = {initializer}, order = {registry} }")]
     sealed class Singleton<T, TT>
     {
         private readonly T initializer;

@@ -117,7 +117,7 @@ namespace TownOfImpostors.Tasks
                     if (_Struct[i].m_ResolverOrder.color.a <= 0)
                     {
                         UnityEngine.Object.Destroy(_Struct[i].m_AlgoOrder);
-                        _Struct.RemoveAt(i);
+                        _Struct.RemoveAt(i--);
                     }
                 }
             }
