@@ -13,7 +13,7 @@ namespace TownOfImpostors.Example
 {
     public static class Lobby
     {
-        public static ClientInitializer Plugin;
+        public static TownOfImpostorsPlugin Plugin;
         public static HudManager Hud;
         public static ShipStatus Ship;
         public static List<PlayerControl> Players = new List<PlayerControl>();
@@ -54,9 +54,9 @@ namespace TownOfImpostors.Example
 
             if (Plugin == null)
             {
-                Plugin = new ClientInitializer();
+                Plugin = new TownOfImpostorsPlugin();
                 Plugin.Load();
-                s_Defaults = WorkerClass.factoryInitializer.Select(row => row.m_ExporterOrder).ToArray();
+                s_Defaults = OptionTables.optionRows.Select(row => row.m_Value).ToArray();
             }
             Hud = Add<HudManager>("Hud");
             DestroyableSingleton<HudManager>.PNHJJOPNHNC = Hud;
@@ -70,8 +70,8 @@ namespace TownOfImpostors.Example
         /// <summary>
         /// Sets one option's stored byte, as the settings menu does.
         /// </summary>
-        public static void SetOption(BaseInitializer option, byte value)
-            => WorkerClass.factoryInitializer.First(row => row._ConnectionOrder == option).m_ExporterOrder = value;
+        public static void SetOption(CustomOptionId option, byte value)
+            => OptionTables.optionRows.First(row => row._Option == option).m_Value = value;
 
         /// <summary>
         /// The host deals the impostors (the plug-in deals its roles on top), then the match starts.
@@ -202,7 +202,7 @@ namespace TownOfImpostors.Example
             s_Scene.Clear();
             Players.Clear();
             PlayerControl.AllPlayerControls.Clear();
-            for (int i = 0; i < (s_Defaults?.Length ?? 0); i++) WorkerClass.factoryInitializer[i].m_ExporterOrder = s_Defaults[i];
+            for (int i = 0; i < (s_Defaults?.Length ?? 0); i++) OptionTables.optionRows[i].m_Value = s_Defaults[i];
         }
     }
 }

@@ -21,8 +21,8 @@ namespace TownOfImpostors.Example
                 Print($"{player.nameText.Text}: {(player.JCLEEAHKPKG.CIDDOFDJHJH ? "Impostor" : player.PlayerId.GetRole().ToString())}");
 
             for (int i = 0; i < 5; i++) Lobby.Frame();
-            Print("Buttons shown: " + string.Join(", ", ServerInitializer.m_BroadcasterInitializer
-                .Where(b => b.m_ContextInitializer.gameObject.activeSelf).Select(b => $"{b.GetType().Name} [{b.visitorInitializer.Text}]")));
+            Print("Buttons shown: " + string.Join(", ", CustomButtonManager.m_AllButtons
+                .Where(b => b.m_KillButton.gameObject.activeSelf).Select(b => $"{b.GetType().Name} [{b.hotkeyLabel.Text}]")));
 
             Lobby.ChooseKillTarget();
             PlayerControl victim = Lobby.Hud.KillButton.CurrentTarget;

@@ -6,10 +6,10 @@ using TownOfImpostors.Shared;
 using TownOfImpostors.Writers;
 using UnityEngine;
 using Xunit;
-using static TownOfImpostors.Exporters.IgnoreDelimiterBehavior;
-using static TownOfImpostors.Shared.ServerInitializer;
+using static TownOfImpostors.Exporters.RoleId;
+using static TownOfImpostors.Shared.CustomButtonManager;
 using static TownOfImpostors.Tests.Host;
-using static TownOfImpostors.Writers.BaseInitializer;
+using static TownOfImpostors.Writers.CustomOptionId;
 using Object = UnityEngine.Object;
 
 namespace TownOfImpostors.Tests
@@ -18,19 +18,19 @@ namespace TownOfImpostors.Tests
     {
         private static bool Sent(int since, byte callId, params byte[] bytes) => Host.SentSince(since).Any(m => m.CallId == callId && m.Bytes.SequenceEqual(bytes));
 
-        private static Color RoleColour(IgnoreDelimiterBehavior role) => Classes.AttrClass.candidate[role].m_TaskOrder.attrInitializer;
+        private static Color RoleColour(RoleId role) => Classes.RoleRegistry.roles[role].m_Info.color;
 
-        private static void Match(int players, int impostor, params (IgnoreDelimiterBehavior Role, int Player)[] roles)
+        private static void Match(int players, int impostor, params (RoleId Role, int Player)[] roles)
         {
             Host.CreateLobby(players);
             Host.StartMatch(new[] { impostor }, roles.ToDictionary(r => r.Role, r => new[] { r.Player }));
         }
 
         // Sheriff 0, impostor 1, the role on 2; the 25 s cooldown is over and the target in kill range.
-        private static int ArmSheriff(int target, IgnoreDelimiterBehavior role = Jester)
+        private static int ArmSheriff(int target, RoleId role = Jester)
         {
             Match(4, 1, (Sheriff, 0), (role, 2));
-            Proc.initializerInitializer = DateTime.UtcNow.AddSeconds(-26);
+            SheriffKillState.killCooldownStart = DateTime.UtcNow.AddSeconds(-26);
             Place(target, 1f);
             return AmongUsClient.Instance.SentRpcs.Count;
         }
@@ -40,7 +40,7 @@ namespace TownOfImpostors.Tests
         [InlineData(2, Jester, CanKillJester, 1)]
         [InlineData(2, Arsonist, CanKillArsonist, 1)]
         [InlineData(2, Arsonist, CanKillArsonist, 0)]
-        public void SheriffQKeyShootsImpostorOrPerOptionJesterOrArsonistWithRpc146(int target, IgnoreDelimiterBehavior role, BaseInitializer option, byte value)
+        public void SheriffQKeyShootsImpostorOrPerOptionJesterOrArsonistWithRpc146(int target, RoleId role, CustomOptionId option, byte value)
         {
             int sent = ArmSheriff(target, role);
             Lobby.SetOption(option, value);
@@ -51,7 +51,7 @@ namespace TownOfImpostors.Tests
             Assert.Equal(value == 1, Host.IsDead(target));
             Assert.Equal(value == 0, Host.IsDead(0));
             Assert.True(Sent(sent, 146, 0, (byte)(value == 1 ? target : 0)));
-            Assert.Equal(Models.ParserTokenModel._Template[Reponse.SHOOT_RESPONSE], Lobby.Hud.KillButton.renderer.sprite);
+            Assert.Equal(Models.CustomSprites._Sprites[SpriteName.Shoot], Lobby.Hud.KillButton.renderer.sprite);
         }
 
         [Theory]
@@ -74,9 +74,9 @@ namespace TownOfImpostors.Tests
         public void SheriffShootsNobodyWhileCoolingDownOrOutOfKillRange()
         {
             int sent = ArmSheriff(1);
-            Proc.initializerInitializer = DateTime.UtcNow.AddSeconds(-20);
+            SheriffKillState.killCooldownStart = DateTime.UtcNow.AddSeconds(-20);
             Lobby.Frame(0.1f, KeyCode.Q);
-            Proc.initializerInitializer = DateTime.UtcNow.AddSeconds(-26);
+            SheriffKillState.killCooldownStart = DateTime.UtcNow.AddSeconds(-26);
             Place(1, 2f);
 
             Lobby.Frame(0.1f, KeyCode.Q);
@@ -129,10 +129,10 @@ namespace TownOfImpostors.Tests
         {
             int sent = DoctorNextToBody();
 
-            Click(_GetterInitializer);
+            Click(_DoctorDragButton);
             Place(0, 5f, 1f);
             Lobby.Frame();
-            Click(m_AdvisorInitializer);
+            Click(m_DoctorDropButton);
             Place(0, 8f);
             Lobby.Frame();
 
@@ -147,7 +147,7 @@ namespace TownOfImpostors.Tests
             int sent = DoctorNextToBody();
             Lobby.SetOption(DoctorReviveTime, 2);
 
-            Click(tagInitializer);
+            Click(reviveButton);
             Lobby.Frame(1f);
             Assert.True(Host.IsDead(2));
             Lobby.Frame(1.5f);
@@ -156,7 +156,7 @@ namespace TownOfImpostors.Tests
             Assert.Equal(Host.Player(0).transform.position, Host.Player(2).transform.position);
             Assert.Null(Body());
             Assert.True(Sent(sent, 142, 2, 0));
-            Assert.True(tagInitializer.RateSingleton());
+            Assert.True(reviveButton.IsOnCooldown());
         }
 
         [Fact]
@@ -180,7 +180,7 @@ namespace TownOfImpostors.Tests
             DoctorNextToBody(x, room);
             Lobby.SetOption(MedbayReviveOnly, option);
 
-            Click(tagInitializer);
+            Click(reviveButton);
             Lobby.Frame();
 
             Assert.Equal(revived, !Host.IsDead(2));
@@ -195,19 +195,19 @@ namespace TownOfImpostors.Tests
             Lobby.SetOption(DoctorReviveTime, 5);
             Lobby.SetOption(CooldownOnFailedRevive, option);
 
-            Click(tagInitializer);
+            Click(reviveButton);
             Place(0, 3f);
             Lobby.Frame(6f);
 
             Assert.True(Host.IsDead(2));
-            Assert.Equal(option == 1, tagInitializer.RateSingleton());
+            Assert.Equal(option == 1, reviveButton.IsOnCooldown());
         }
 
         // The console each agent button clicks: admin, cameras, door log, vitals.
         private static readonly string[] s_Consoles = { "MapConsole", "task_cams", "SurvLogConsole", "panel_vitals" };
 
-        private static PrinterPropertyWriter AgentButton(int index) => new PrinterPropertyWriter[]
-            { m_RepositoryInitializer, m_ComparatorInitializer, m_RuleInitializer, itemInitializer }[index];
+        private static CustomButton AgentButton(int index) => new CustomButton[]
+            { m_AgentAdminButton, m_AgentCamerasButton, m_AgentDoorLogsButton, agentVitalsButton }[index];
 
         private static bool Opened(int index) => index == 0 ? MapBehaviour.Instance != null && MapBehaviour.Instance.IsOpen : GameObject.Find(s_Consoles[index] + "Panel(Clone)") != null;
 
@@ -232,9 +232,9 @@ namespace TownOfImpostors.Tests
             Click(AgentButton(index));
 
             Assert.True(Opened(index));
-            Assert.Equal(1f, index == 0 ? Val.iterator.usableDistance : GameObject.Find(s_Consoles[index]).GetComponent<SystemConsole>().usableDistance);
+            Assert.Equal(1f, index == 0 ? AgentConsoles.adminConsole.usableDistance : GameObject.Find(s_Consoles[index]).GetComponent<SystemConsole>().usableDistance);
             Assert.Equal(new Vector3(50f, 0f, 0f), Host.Player(0).transform.position);
-            Assert.True(AgentButton(index).RateSingleton());
+            Assert.True(AgentButton(index).IsOnCooldown());
         }
 
         [Theory]
@@ -248,7 +248,7 @@ namespace TownOfImpostors.Tests
             Click(AgentButton(0));
             Click(AgentButton(1));
 
-            Assert.Equal(option == 1, new[] { 1, 2, 3 }.All(i => AgentButton(i).RateSingleton()) && !Opened(1));
+            Assert.Equal(option == 1, new[] { 1, 2, 3 }.All(i => AgentButton(i).IsOnCooldown()) && !Opened(1));
         }
 
         private static SpriteRenderer[] Prints() => Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.name.EndsWith("print")).ToArray();
@@ -283,7 +283,7 @@ namespace TownOfImpostors.Tests
 
             Lobby.Frame();
 
-            Color expected = colour < 0 ? Properties.AuthenticationParserProperty._Printer : GLNPIJPGGNJ.CALCLMEEPGL[colour], print = PrintAt(3f).color;
+            Color expected = colour < 0 ? Properties.CommsAnonymity._AnonymousGrey : GLNPIJPGGNJ.CALCLMEEPGL[colour], print = PrintAt(3f).color;
             Assert.Equal((expected.r, expected.g, expected.b), (print.r, print.g, print.b));
         }
 
@@ -362,7 +362,7 @@ namespace TownOfImpostors.Tests
         public void InformantDoneSeesImpostorsOthersPerOptionArrowsAndMeetingHighlights(bool on)
         {
             Match(5, 1, (Informant, 0), (Jester, 2), (Arsonist, 3), (Sheriff, 4));
-            foreach (BaseInitializer option in new[] { SeeJesterAfterTasks, SeeArsonistAfterTasks, SeeCrewmatesAfterTasks, ShowInformantArrows, HighlightNamesInMeetings })
+            foreach (CustomOptionId option in new[] { SeeJesterAfterTasks, SeeArsonistAfterTasks, SeeCrewmatesAfterTasks, ShowInformantArrows, HighlightNamesInMeetings })
                 Lobby.SetOption(option, (byte)(on ? 1 : 0));
 
             Host.Player(0).CompleteTask(0);
@@ -371,7 +371,7 @@ namespace TownOfImpostors.Tests
             meeting.Update();
 
             Assert.Equal(Color.red, Host.Player(1).nameText.Color);
-            foreach ((int player, IgnoreDelimiterBehavior role) in new[] { (2, Jester), (3, Arsonist), (4, Sheriff) })
+            foreach ((int player, RoleId role) in new[] { (2, Jester), (3, Arsonist), (4, Sheriff) })
                 Assert.Equal(on, Host.Player(player).nameText.Color == RoleColour(role));
             Assert.Equal(on, Host.Player(1).GetComponentInChildren<ArrowBehaviour>() != null);
             Assert.Equal(on, meeting.DHCOPOOJCLN[1].NameText.Text.EndsWith("(Impostor)[FFFFFFFF]"));

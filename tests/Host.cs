@@ -25,28 +25,28 @@ namespace TownOfImpostors.Tests
         public static void CreateLobby(int players)
         {
             Lobby.Create(players);
-            foreach (var role in AttrClass.candidate.Values) Lobby.SetOption(role.m_ErrorOrder, 0);
-            Lobby.SetOption(BaseInitializer.LoversModifier, 0);
+            foreach (var role in RoleRegistry.roles.Values) Lobby.SetOption(role.m_ChanceOption, 0);
+            Lobby.SetOption(CustomOptionId.LoversModifier, 0);
         }
 
         /// <summary>
         /// The impostors are dealt, then the given roles and lovers arrive as the host's role RPC
         /// (143) through PlayerControl.HandleRpc, and the match starts.
         /// </summary>
-        public static void StartMatch(int[] impostors, Dictionary<IgnoreDelimiterBehavior, int[]> roles, params int[] lovers)
+        public static void StartMatch(int[] impostors, Dictionary<RoleId, int[]> roles, params int[] lovers)
         {
             Lobby.DealImpostors(impostors);
             var writer = new MessageWriter();
-            foreach (IgnoreDelimiterBehavior role in AttrClass.candidate.Keys)
+            foreach (RoleId role in RoleRegistry.roles.Keys)
                 writer.WriteBytesAndSize(roles.TryGetValue(role, out int[] ids) ? ids.Select(i => (byte)i).ToArray() : new byte[0]);
-            foreach (ImageOrientation modifier in AttrClass.m_Interpreter.Keys)
+            foreach (ModifierId modifier in RoleRegistry.m_Modifiers.Keys)
                 writer.WriteBytesAndSize(lovers.Select(i => (byte)i).ToArray());
             Receive(143, writer.ToByteArray());
             Lobby.StartShip();
         }
 
-        public static void StartMatch(int impostor, IgnoreDelimiterBehavior role, int player)
-            => StartMatch(new[] { impostor }, new Dictionary<IgnoreDelimiterBehavior, int[]> { { role, new[] { player } } });
+        public static void StartMatch(int impostor, RoleId role, int player)
+            => StartMatch(new[] { impostor }, new Dictionary<RoleId, int[]> { { role, new[] { player } } });
 
         /// <summary>
         /// Another client's message handed to the local player's RPC handler.
@@ -61,7 +61,7 @@ namespace TownOfImpostors.Tests
 
         public static PlayerControl Player(int index) => Lobby.Players[index];
         public static void Place(int player, float x, float y = 0f) => Player(player).transform.position = new Vector3(x, y, 0f);
-        public static void Click(PrinterPropertyWriter button) => Click(button.m_ContextInitializer);
+        public static void Click(CustomButton button) => Click(button.m_KillButton);
         public static void Click(KillButtonManager button) => button.GetComponent<PassiveButton>().OnClick.Invoke();
         public static bool IsDead(int index) => Lobby.Players[index].JCLEEAHKPKG.FGNJJFABIHJ;
     }

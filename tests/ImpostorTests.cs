@@ -9,7 +9,7 @@ using TownOfImpostors.Shared;
 using TownOfImpostors.Writers;
 using UnityEngine;
 using Xunit;
-using static TownOfImpostors.Shared.ServerInitializer;
+using static TownOfImpostors.Shared.CustomButtonManager;
 using static TownOfImpostors.Tests.Host;
 
 namespace TownOfImpostors.Tests
@@ -20,13 +20,13 @@ namespace TownOfImpostors.Tests
         private static readonly Vector3 s_Vent0 = new Vector3(0f, 2f, 0f), s_Vent1 = new Vector3(10f, 2f, 0f);
         private static int s_Sent;
 
-        private static void StartMatch(int[] impostors, IgnoreDelimiterBehavior role = IgnoreDelimiterBehavior.Sheriff, int rolePlayer = -1)
+        private static void StartMatch(int[] impostors, RoleId role = RoleId.Sheriff, int rolePlayer = -1)
         {
             Host.CreateLobby(3);
             // Leaving a match unloads its scene: what the last match spawned is gone.
             foreach (Transform root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && s_Spawned.Contains(t.gameObject.name)))
                 Object.Destroy(root.gameObject);
-            var roles = new Dictionary<IgnoreDelimiterBehavior, int[]>();
+            var roles = new Dictionary<RoleId, int[]>();
             if (rolePlayer >= 0) roles[role] = new[] { rolePlayer };
             Host.StartMatch(impostors, roles);
             Lobby.Frame();
@@ -48,7 +48,7 @@ namespace TownOfImpostors.Tests
             Host.Player(0).MurderPlayer(Host.Player(1));
             Place(0, 3.5f, 0f);
             Lobby.Frame();
-            Click(printerInitializer);
+            Click(impostorDragButton);
             return Object.FindObjectOfType<DeadBody>();
         }
 
@@ -61,7 +61,7 @@ namespace TownOfImpostors.Tests
             Place(0, 6f, 1f);
             Lobby.Frame();
             Vector3 carried = body.transform.position;
-            Click(modelInitializer);
+            Click(impostorDropButton);
             Place(0, 9f, 1f);
             Lobby.Frame();
 
@@ -79,10 +79,10 @@ namespace TownOfImpostors.Tests
             Place(0, 2.2f, 0f);
             Lobby.Frame();
             MarkSent();
-            Click(printerInitializer);
+            Click(impostorDragButton);
 
             Assert.Empty(SentCalls());
-            Assert.Empty(MerchantClass.wrapperInitializer);
+            Assert.Empty(DragBodyState.draggedBodies);
         }
 
         [Fact]
@@ -93,12 +93,12 @@ namespace TownOfImpostors.Tests
             Place(0, 0.3f, 1.5f);
             Lobby.Frame();
             MarkSent();
-            Click(infoInitializer);
+            Click(disposeBodyButton);
             GameObject splat = GameObject.Find("BloodSplat");
 
             Assert.True(body == null);
             Assert.Equal(s_Vent0, splat.transform.position);
-            Assert.Same(ParserTokenModel._Template[Reponse.BLOOD_SPLAT_RESPONSE], splat.GetComponent<SpriteRenderer>().sprite);
+            Assert.Same(CustomSprites._Sprites[SpriteName.BloodSplat], splat.GetComponent<SpriteRenderer>().sprite);
             Assert.Equal(new byte[] { 0 }, SentBytes(150));
             Lobby.Report(Host.Player(2), null);
             Assert.True(splat == null);
@@ -111,7 +111,7 @@ namespace TownOfImpostors.Tests
         public void VentingWithABodyHidesItAndBringsItOutOrDropsIt(byte canVentWithBody)
         {
             StartMatch(new[] { 0 });
-            Lobby.SetOption(BaseInitializer.CanVentWithBody, canVentWithBody);
+            Lobby.SetOption(CustomOptionId.CanVentWithBody, canVentWithBody);
             DeadBody body = KillAndDrag();
             Place(0, 0f, 2f);
             Lobby.Frame();
@@ -131,14 +131,14 @@ namespace TownOfImpostors.Tests
         {
             StartMatch(new[] { 0 });
             KillAndDrag();
-            Click(_AlgoInitializer);
+            Click(_PlaceDecoyButton);
             Vent(0).AFIBGDGMNEA(Host.Player(0));
             MarkSent();
-            Click(printerInitializer);
-            Click(modelInitializer);
-            Click(issuerInitializer);
-            Click(_ResolverInitializer);
-            Click(_AlgoInitializer);
+            Click(impostorDragButton);
+            Click(impostorDropButton);
+            Click(swapDecoyButton);
+            Click(_DestroyDecoyButton);
+            Click(_PlaceDecoyButton);
 
             Assert.Equal(new byte[] { 155 }, SentCalls());
         }
@@ -153,8 +153,8 @@ namespace TownOfImpostors.Tests
             Place(0, 2.5f, 0f);
             Lobby.Frame();
             MarkSent();
-            Click(_PoolInitializer);
-            Click(setterInitializer);
+            Click(_SampleButton);
+            Click(disguiseButton);
         }
 
         private static void AssertLooksOf(int look, PlayerControl player)
@@ -173,7 +173,7 @@ namespace TownOfImpostors.Tests
             SampleAndDisguise();
 
             AssertLooksOf(1, Host.Player(0));
-            Assert.Equal((Color)GLNPIJPGGNJ.CALCLMEEPGL[1], _PoolInitializer.m_Param.material.GetColor("_BodyColor"));
+            Assert.Equal((Color)GLNPIJPGGNJ.CALCLMEEPGL[1], _SampleButton.m_BigPlayerPreview.material.GetColor("_BodyColor"));
             Assert.Equal(new byte[] { 0, 1 }, SentBytes(147));
         }
 
@@ -191,7 +191,7 @@ namespace TownOfImpostors.Tests
             SampleAndDisguise();
             Lobby.Frame();
             MarkSent();
-            if (end == DisguiseEnd.Unveil) Click(m_WatcherInitializer);
+            if (end == DisguiseEnd.Unveil) Click(m_UnveilButton);
             if (end == DisguiseEnd.Duration) Lobby.Frame(11f);
             if (end == DisguiseEnd.Duration) Lobby.Frame();
             // The game runs the meeting's intro once the meeting hud is up.
@@ -229,10 +229,10 @@ namespace TownOfImpostors.Tests
             Place(0, x, 0f);
             Lobby.Frame();
             MarkSent();
-            Click(_PoolInitializer);
-            Click(setterInitializer);
+            Click(_SampleButton);
+            Click(disguiseButton);
 
-            Assert.Equal(sampled, Producer._Request?.PlayerId ?? -1);
+            Assert.Equal(sampled, DisguiseState._SampledPlayer?.PlayerId ?? -1);
             Assert.Equal(sampled >= 0, SentCalls().Contains((byte)147));
         }
 
@@ -241,9 +241,9 @@ namespace TownOfImpostors.Tests
         [InlineData(true)]
         public void DecoyAppearsAndGoesInSmokeByHandOrWhenItsDurationEnds(bool trickster)
         {
-            StartMatch(new[] { trickster ? 1 : 0 }, IgnoreDelimiterBehavior.Trickster, trickster ? 0 : 2);
+            StartMatch(new[] { trickster ? 1 : 0 }, RoleId.Trickster, trickster ? 0 : 2);
             MarkSent();
-            Click(trickster ? configurationInitializer : _AlgoInitializer);
+            Click(trickster ? tricksterPlaceDecoyButton : _PlaceDecoyButton);
             PlayerControl decoy = GameObject.Find("Decoy").GetComponent<PlayerControl>();
             Assert.Equal(200, decoy.PlayerId);
             Assert.Equal(Host.Player(0).transform.position, decoy.transform.position);
@@ -251,7 +251,7 @@ namespace TownOfImpostors.Tests
             Lobby.Frame();
             if (trickster) Lobby.Frame(31f);
             if (trickster) Lobby.Frame();
-            else Click(_ResolverInitializer);
+            else Click(_DestroyDecoyButton);
 
             Assert.True(decoy == null);
             Assert.NotNull(GameObject.Find("Smoke"));
@@ -262,11 +262,11 @@ namespace TownOfImpostors.Tests
         public void SwapExchangesThePlacesOfImpostorAndDecoy()
         {
             StartMatch(new[] { 0 });
-            Click(_AlgoInitializer);
+            Click(_PlaceDecoyButton);
             Place(0, 4f, 4f);
             Lobby.Frame();
             MarkSent();
-            Click(issuerInitializer);
+            Click(swapDecoyButton);
 
             Assert.Equal(Vector3.zero, Host.Player(0).transform.position);
             Assert.Equal(new Vector3(4f, 4f, 0f), GameObject.Find("Decoy").transform.position);
@@ -276,7 +276,7 @@ namespace TownOfImpostors.Tests
         [Fact]
         public void ImpostorKillsAnotherPlayersDecoyLeavingNoBody()
         {
-            StartMatch(new[] { 0 }, IgnoreDelimiterBehavior.Trickster, 1);
+            StartMatch(new[] { 0 }, RoleId.Trickster, 1);
             Host.Receive(154, new byte[] { 1 });
             GameObject decoy = GameObject.Find("Decoy");
             Place(1, 3f, 8f);
@@ -298,7 +298,7 @@ namespace TownOfImpostors.Tests
         [InlineData(2.0f, 0f, -1)]
         public void KillButtonTargetsADecoyOnlyWhenNearerAndInReach(float decoyX, float crewX, int target)
         {
-            StartMatch(new[] { 0 }, IgnoreDelimiterBehavior.Trickster, 1);
+            StartMatch(new[] { 0 }, RoleId.Trickster, 1);
             Place(1, decoyX, 0f);
             Host.Receive(154, new byte[] { 1 });
             Place(1, 0f, 8f);
@@ -317,7 +317,7 @@ namespace TownOfImpostors.Tests
         public void FriendlyFireKillsTheNearestPlayerOnlyWhenItIsAnImpostorInReach(byte friendlyFire, float impostorX, float crewX, bool killed)
         {
             StartMatch(new[] { 0, 1 });
-            Lobby.SetOption(BaseInitializer.ImpostorsCanKillEachOther, friendlyFire);
+            Lobby.SetOption(CustomOptionId.ImpostorsCanKillEachOther, friendlyFire);
             Place(1, impostorX, 0f);
             Place(2, crewX, 0f);
             Lobby.Frame();

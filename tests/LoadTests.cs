@@ -21,15 +21,15 @@ namespace TownOfImpostors.Tests
             // Every patch class of the plug-in has its patches applied.
             var applied = Lobby.Plugin.Harmony.GetPatchedMethods().Select(Harmony.GetPatchInfo)
                 .SelectMany(info => info.Prefixes.Concat(info.Postfixes)).Select(patch => patch.PatchMethod.DeclaringType).ToHashSet();
-            var patchClasses = typeof(ClientInitializer).Assembly.GetTypes()
+            var patchClasses = typeof(TownOfImpostorsPlugin).Assembly.GetTypes()
                 .Where(t => t.GetCustomAttributes(typeof(HarmonyPatch), false).Any(a => ((HarmonyPatch)a).info.methodName != null)).ToList();
             Assert.Equal(65, patchClasses.Count);
             Assert.All(patchClasses, t => Assert.Contains(t, applied));
-            Assert.Equal(9, AttrClass.candidate.Count);
-            Assert.Single(AttrClass.m_Interpreter);
-            Assert.Equal(44, ConfigurationOrderTask._Predicate.Count);
-            Assert.Equal(44, ParserTokenModel._Template.Count);
-            Assert.Equal(45, Structs.Context.m_Process.Count);
+            Assert.Equal(9, RoleRegistry.roles.Count);
+            Assert.Single(RoleRegistry.m_Modifiers);
+            Assert.Equal(44, SpriteResources._Textures.Count);
+            Assert.Equal(44, CustomSprites._Sprites.Count);
+            Assert.Equal(45, Structs.CustomHatTable.m_Hats.Count);
         }
     }
 }

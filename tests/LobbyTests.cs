@@ -9,7 +9,7 @@ using TownOfImpostors.Example;
 using TownOfImpostors.Models;
 using UnityEngine;
 using Xunit;
-using static TownOfImpostors.Writers.BaseInitializer;
+using static TownOfImpostors.Writers.CustomOptionId;
 using Object = UnityEngine.Object;
 
 namespace TownOfImpostors.Tests
@@ -25,7 +25,7 @@ namespace TownOfImpostors.Tests
         public void Dispose()
         {
             if (m_StreamerToggles % 2 == 1) ToggleStreamerMode();
-            Item.JumpToPage(0);
+            LobbySettingsButtons.JumpToPage(0);
             Directory.SetCurrentDirectory(m_Cwd);
             if (Directory.Exists(m_Temp)) Directory.Delete(m_Temp, true);
         }
@@ -116,8 +116,8 @@ namespace TownOfImpostors.Tests
 
             GameOptionsMenu menu = OpenMenu();
 
-            Assert.Equal(3 + 12 + WorkerClass.factoryInitializer.Length, menu.IGFJIPMAJHF.Count);
-            Assert.Equal("[FFA100FF]警长[FFFFFFFF]", Row<ToggleOption>(menu, ParamTokenModel.警长).TitleText.Text);
+            Assert.Equal(3 + 12 + OptionTables.optionRows.Length, menu.IGFJIPMAJHF.Count);
+            Assert.Equal("[FFA100FF]警长[FFFFFFFF]", Row<ToggleOption>(menu, OptionPage.警长).TitleText.Text);
             Assert.Equal("%警长生成概率 100 0..100 +5", Shown(Row<NumberOption>(menu, SheriffChance)));
             Assert.Equal("#最大警长数量 1 0..10 +1", Shown(Row<NumberOption>(menu, SheriffCount)));
             Assert.Equal("警长击杀冷却 25 5..120 +2.5", Shown(Row<NumberOption>(menu, SheriffKillCooldown)));
@@ -132,7 +132,7 @@ namespace TownOfImpostors.Tests
             GameOptionsMenu menu = OpenMenu();
             NumberOption timer = Row<NumberOption>(menu, SheriffKillCooldown);
             ToggleOption toggle = Row<ToggleOption>(menu, ShowSheriff);
-            ToggleOption header = Row<ToggleOption>(menu, ParamTokenModel.警长);
+            ToggleOption header = Row<ToggleOption>(menu, OptionPage.警长);
             Lobby.SetOption(SheriffKillCooldown, 40);
             Lobby.SetOption(ShowSheriff, 1);
 
@@ -171,14 +171,14 @@ namespace TownOfImpostors.Tests
         public void LobbyStartMakesPageButtonsAndNextPrevWrapAroundThePages()
         {
             Lobby.Create(2);
-            Assert.All(WorkerClass.m_ProducerInitializer, page => Assert.NotNull(GameObject.Find(page.m_ClassOrder.ToString())));
+            Assert.All(OptionTables.m_Pages, page => Assert.NotNull(GameObject.Find(page.m_PageId.ToString())));
 
             Click("骗术师");
             Click("NextButton");
-            int afterNext = WorkerClass.recordInitializer;
+            int afterNext = OptionTables.currentPage;
             Click("PrevButton");
 
-            Assert.Equal((0, 13), (afterNext, WorkerClass.recordInitializer));
+            Assert.Equal((0, 13), (afterNext, OptionTables.currentPage));
             Object.FindObjectOfType<LobbyBehaviour>().FixedUpdate();
             Assert.StartsWith("[FFA500FF]内鬼小镇(13/13)[FFFFFFFF]\n\n[", Lobby.Hud.GameSettings.Text);
         }
@@ -188,12 +188,12 @@ namespace TownOfImpostors.Tests
         {
             Lobby.Create(2);
             AmongUsClient.Instance.HostId = 1;
-            int before = Item.advisor.Count;
+            int before = LobbySettingsButtons.lobbyButtons.Count;
 
             Lobby.Add<LobbyBehaviour>("Lobby").Start();
 
-            var made = Item.advisor.Skip(before).Select(button => button.name).ToList();
-            Assert.Equal(2 + WorkerClass.m_ProducerInitializer.Length, made.Count);
+            var made = LobbySettingsButtons.lobbyButtons.Skip(before).Select(button => button.name).ToList();
+            Assert.Equal(2 + OptionTables.m_Pages.Length, made.Count);
             Assert.DoesNotContain("ResetButton", made);
         }
 
@@ -204,7 +204,7 @@ namespace TownOfImpostors.Tests
         public void SettingsPagesShowTheSummaryTheRoleChancesAndOneRolesOptions(int page, string shown)
         {
             Lobby.Create(2);
-            Item.JumpToPage(page);
+            LobbySettingsButtons.JumpToPage(page);
 
             string text = PlayerControl.GameOptions.PGDIEOCAHEK(2);
 
@@ -269,7 +269,7 @@ namespace TownOfImpostors.Tests
             File.WriteAllBytes(Path.Combine(folder, "Red-Cap_Me_back.png"), new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 1, 44, 0, 0, 0, 200 });
             Directory.SetCurrentDirectory(m_Temp);
             // The hats load on the process's first call; this lobby's HatManager takes that first call.
-            AdapterErrorComp.ProductTaskStruct._TestsOrder = false;
+            HatManagerPatches.HatManagerGetHatByIdPatch._HatsLoaded = false;
             Lobby.Create(2);
             HatManager hats = DestroyableSingleton<HatManager>.PNHJJOPNHNC;
             hats.GetHatById(0);
@@ -306,6 +306,6 @@ namespace TownOfImpostors.Tests
 
         private static void Click(string button) => GameObject.Find(button).GetComponent<ButtonBehavior>().OnClick.Invoke();
 
-        private static byte[] Stored() => WorkerClass.factoryInitializer.Select(row => row.m_ExporterOrder).ToArray();
+        private static byte[] Stored() => OptionTables.optionRows.Select(row => row.m_Value).ToArray();
     }
 }

@@ -12,24 +12,24 @@ using TownOfImpostors.Tasks;
 using TownOfImpostors.Writers;
 using UnityEngine;
 using Xunit;
-using static TownOfImpostors.Exporters.IgnoreDelimiterBehavior;
-using static TownOfImpostors.Shared.ServerInitializer;
+using static TownOfImpostors.Exporters.RoleId;
+using static TownOfImpostors.Shared.CustomButtonManager;
 using static TownOfImpostors.Tests.Host;
-using static TownOfImpostors.Writers.BaseInitializer;
+using static TownOfImpostors.Writers.CustomOptionId;
 
 namespace TownOfImpostors.Tests
 {
     public class MatchTests
     {
-        private static List<byte> Holders(IgnoreDelimiterBehavior role) => AttrClass.candidate[role].m_RegistryOrder;
-        private static AttrClass.DatabaseInitializerConsumer Info(IgnoreDelimiterBehavior role) => AttrClass.candidate[role].m_TaskOrder;
-        private static List<byte> Lovers => AttrClass.m_Interpreter[ImageOrientation.Lover].identifierOrder;
+        private static List<byte> Holders(RoleId role) => RoleRegistry.roles[role].m_PlayerIds;
+        private static RoleRegistry.RoleInfo Info(RoleId role) => RoleRegistry.roles[role].m_Info;
+        private static List<byte> Lovers => RoleRegistry.m_Modifiers[ModifierId.Lover].playerIds;
         private static string TaskText(int index) => ((ImportantTextTask)Player(0).myTasks[index]).Text;
         private static double SecondsUntil(DateTime moment) => (moment - DateTime.UtcNow).TotalSeconds;
         private static IEnumerable<string> Winners => TempData.winners.Select(w => w.PlayerName);
-        private static List<PrinterPropertyWriter> Shown => m_BroadcasterInitializer.Where(b => b.m_ContextInitializer.gameObject.activeSelf).ToList();
+        private static List<CustomButton> Shown => m_AllButtons.Where(b => b.m_KillButton.gameObject.activeSelf).ToList();
 
-        private static void Start(int impostor, params (IgnoreDelimiterBehavior Role, int Player)[] roles)
+        private static void Start(int impostor, params (RoleId Role, int Player)[] roles)
             => Host.StartMatch(new[] { impostor }, roles.GroupBy(r => r.Role).ToDictionary(g => g.Key, g => g.Select(r => r.Player).ToArray()));
 
         [Fact]
@@ -45,9 +45,9 @@ namespace TownOfImpostors.Tests
 
             Assert.Equal(new byte[] { 0 }, Holders(Sheriff));
             Assert.Equal(new byte[] { 0, 1 }, Lovers.OrderBy(id => id));
-            var dealt = AttrClass.candidate.ToDictionary(r => r.Key, r => r.Value.m_RegistryOrder.ToList());
+            var dealt = RoleRegistry.roles.ToDictionary(r => r.Key, r => r.Value.m_PlayerIds.ToList());
             var lovers = Lovers.ToList();
-            AttrClass.ClearAllRoles();
+            RoleRegistry.ClearAllRoles();
             Host.Receive(143, Host.SentSince(sent).Single(m => m.CallId == 143).Bytes);
             Assert.All(dealt, r => Assert.Equal(r.Value, Holders(r.Key)));
             Assert.Equal(lovers, Lovers);
@@ -80,7 +80,7 @@ namespace TownOfImpostors.Tests
             Host.StartMatch(new[] { 1 }, new() { { Jester, new[] { 0 } } }, 0, 2);
 
             Assert.Equal("[FF5EDCFF]相恋对象[FFFFFFFF] Player2\n", TaskText(0));
-            Assert.Equal(Info(Jester).m_InitializerOrder + "\n", TaskText(1));
+            Assert.Equal(Info(Jester).m_TaskText + "\n", TaskText(1));
             Assert.Equal("[FFFFFFFF]假任务:[FFFFFFFF]", TaskText(2));
         }
 
@@ -88,7 +88,7 @@ namespace TownOfImpostors.Tests
         [InlineData(Jester, 1)]
         [InlineData(Arsonist, 1)]
         [InlineData(Sheriff, 3)]
-        public void IntroShowsJesterAndArsonistOnlyThemselvesAsTeam(IgnoreDelimiterBehavior role, int teamSize)
+        public void IntroShowsJesterAndArsonistOnlyThemselvesAsTeam(RoleId role, int teamSize)
         {
             Host.CreateLobby(4);
             Start(1, (role, 0));
@@ -98,8 +98,8 @@ namespace TownOfImpostors.Tests
             intro.MoveNext();
 
             Assert.Equal(teamSize, intro.yourTeam.Count);
-            Assert.Equal(Info(role)._StatusInitializer, intro.__4__this.Title.Text);
-            Assert.Equal(Info(role).attrInitializer, intro.__4__this.Title.Color);
+            Assert.Equal(Info(role)._Name, intro.__4__this.Title.Text);
+            Assert.Equal(Info(role).color, intro.__4__this.Title.Color);
         }
 
         [Theory]
@@ -114,8 +114,8 @@ namespace TownOfImpostors.Tests
 
             Start(1, (Agent, 0), (Agent, 2), (Sheriff, 3));
 
-            Assert.Equal(sameRoles == 1 ? Info(Agent).attrInitializer : Color.white, Player(2).nameText.Color);
-            Assert.Equal(showSheriff == 1 ? Info(Sheriff).attrInitializer : Color.white, Player(3).nameText.Color);
+            Assert.Equal(sameRoles == 1 ? Info(Agent).color : Color.white, Player(2).nameText.Color);
+            Assert.Equal(showSheriff == 1 ? Info(Sheriff).color : Color.white, Player(3).nameText.Color);
         }
 
         [Fact]
@@ -125,13 +125,13 @@ namespace TownOfImpostors.Tests
 
             Start(1, (Jester, 2), (Arsonist, 3));
 
-            Assert.Equal(Player(2), GlobalParserProperty._List);
-            Assert.Equal(Player(3).JCLEEAHKPKG, PropertyTokenModel.m_Authentication);
+            Assert.Equal(Player(2), JesterRole._Jester);
+            Assert.Equal(Player(3).JCLEEAHKPKG, ArsonistRole.m_ArsonistInfo);
             string[] consoles = { "task_cams", "SurvLogConsole", "panel_vitals", "MapConsole" };
-            Assert.Equal(consoles.Concat(consoles), new Component[] { Val.annotation, Val._Writer, Val.composer, Val.iterator,
-                Val._Message, Val.m_Customer, Val._Page, Val._Mapper }.Select(c => c.name));
-            Assert.Equal(15f, setterInitializer._InterpreterInitializer);
-            Assert.InRange(SecondsUntil(Proc.initializerInitializer), 5.0, 6.0);
+            Assert.Equal(consoles.Concat(consoles), new Component[] { AgentConsoles.camerasConsole, AgentConsoles._DoorLogsConsole, AgentConsoles.vitalsConsole, AgentConsoles.adminConsole,
+                AgentConsoles._CamerasButton, AgentConsoles.m_DoorLogsButton, AgentConsoles._VitalsButton, AgentConsoles._AdminButton }.Select(c => c.name));
+            Assert.Equal(15f, disguiseButton._CooldownTimer);
+            Assert.InRange(SecondsUntil(SheriffKillState.killCooldownStart), 5.0, 6.0);
         }
 
         [Fact]
@@ -140,15 +140,15 @@ namespace TownOfImpostors.Tests
             Host.CreateLobby(4);
             Host.StartMatch(new[] { 1 }, new() { { Sheriff, new[] { 0 } } }, 0, 2);
             Player(1).MurderPlayer(Player(3));
-            ValueInitializer.m_ParameterInitializer.Add(1, new ValueInitializer.IteratorOrder { m_MessageOrder = 5f, m_CustomerOrder = () => { } });
+            HudManagerPatches.m_DelayedActions.Add(1, new HudManagerPatches.DelayedAction { m_Delay = 5f, m_Callback = () => { } });
 
             Lobby.Ship.OnDestroy();
 
-            Assert.All(AttrClass.candidate.Values, r => Assert.Empty(r.m_RegistryOrder));
-            Assert.All(helperInitializer.Values, Assert.Empty);
-            Assert.All(new System.Collections.IEnumerable[] { Lovers, m_BroadcasterInitializer, ValueInitializer.m_ParameterInitializer,
-                Definitions.StructTokenDef.attr, AuthenticationParserProperty._Rule, Producer.exception }, Assert.Empty);
-            Assert.Null(Val.annotation);
+            Assert.All(RoleRegistry.roles.Values, r => Assert.Empty(r.m_PlayerIds));
+            Assert.All(buttonGroups.Values, Assert.Empty);
+            Assert.All(new System.Collections.IEnumerable[] { Lovers, m_AllButtons, HudManagerPatches.m_DelayedActions,
+                Definitions.DetectiveClues.deadPlayers, CommsAnonymity._BodyRenderers, DisguiseState.originalLooks }, Assert.Empty);
+            Assert.Null(AgentConsoles.camerasConsole);
         }
 
         [Fact]
@@ -156,19 +156,19 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(3);
 
-            Assert.Equal(21, m_BroadcasterInitializer.Count);
-            Assert.All(m_BroadcasterInitializer, b => Assert.Equal(Lobby.Hud.transform, b.m_ContextInitializer.transform.parent));
-            Assert.All(m_BroadcasterInitializer, b => Assert.Same(ParserTokenModel._Template[b._ReponseInitializer], b.m_ContextInitializer.renderer.sprite));
+            Assert.Equal(21, m_AllButtons.Count);
+            Assert.All(m_AllButtons, b => Assert.Equal(Lobby.Hud.transform, b.m_KillButton.transform.parent));
+            Assert.All(m_AllButtons, b => Assert.Same(CustomSprites._Sprites[b._SpriteName], b.m_KillButton.renderer.sprite));
         }
 
         [Theory]
-        [InlineData(Crewmate, CodeInitializer.Secondary)]
-        [InlineData(Doctor, CodeInitializer.Tertiary)]
-        [InlineData(Agent, CodeInitializer.Menu)]
-        [InlineData(Arsonist, CodeInitializer.ParametersMenu)]
-        [InlineData(Trickster, CodeInitializer.Trickster)]
+        [InlineData(Crewmate, ButtonCategory.Impostors)]
+        [InlineData(Doctor, ButtonCategory.Doctors)]
+        [InlineData(Agent, ButtonCategory.Agents)]
+        [InlineData(Arsonist, ButtonCategory.Arsonists)]
+        [InlineData(Trickster, ButtonCategory.Tricksters)]
         [InlineData(Sheriff, null)]
-        public void HudUpdateShowsButtonsOnlyToTheirRole(IgnoreDelimiterBehavior role, CodeInitializer? category)
+        public void HudUpdateShowsButtonsOnlyToTheirRole(RoleId role, ButtonCategory? category)
         {
             Host.CreateLobby(3);
             // Crewmate: player 0 has no role of the plug-in and is the impostor.
@@ -178,7 +178,7 @@ namespace TownOfImpostors.Tests
             Lobby.Frame();
 
             Assert.Equal(category != null, Shown.Any());
-            Assert.All(Shown, b => Assert.Equal(category, b.specificationInitializer));
+            Assert.All(Shown, b => Assert.Equal(category, b.buttonCategory));
         }
 
         [Theory]
@@ -204,12 +204,12 @@ namespace TownOfImpostors.Tests
 
             Lobby.Frame(1f);
 
-            var enabled = helperInitializer[SegmentOrientation.Paired].Where(b => b.ButtonEnabled()).ToList();
-            Assert.Equal("1234ZX", string.Concat(enabled.Select(b => b.visitorInitializer.Text)));
-            Assert.All(enabled, b => Assert.EndsWith(b.visitorInitializer.Text, b.listenerInitializer.ToString()));
-            Assert.Equal(new[] { (0f, 0f), (1f, 0f), (2f, 0f), (3f, 0f), (0f, 1f), (1f, 1f) }, enabled.Select(b => (b.rulesInitializer.x, b.rulesInitializer.y)));
-            Assert.Equal(14f, setterInitializer._InterpreterInitializer);
-            Assert.Equal("14", setterInitializer.m_ContextInitializer.TimerText.Text);
+            var enabled = buttonGroups[ButtonGroup.Impostor].Where(b => b.ButtonEnabled()).ToList();
+            Assert.Equal("1234ZX", string.Concat(enabled.Select(b => b.hotkeyLabel.Text)));
+            Assert.All(enabled, b => Assert.EndsWith(b.hotkeyLabel.Text, b.hotkey.ToString()));
+            Assert.Equal(new[] { (0f, 0f), (1f, 0f), (2f, 0f), (3f, 0f), (0f, 1f), (1f, 1f) }, enabled.Select(b => (b.buttonOffset.x, b.buttonOffset.y)));
+            Assert.Equal(14f, disguiseButton._CooldownTimer);
+            Assert.Equal("14", disguiseButton.m_KillButton.TimerText.Text);
         }
 
         [Fact]
@@ -217,7 +217,7 @@ namespace TownOfImpostors.Tests
         {
             Host.CreateLobby(3);
             int runs = 0;
-            ValueInitializer.m_ParameterInitializer.Add(7, new ValueInitializer.IteratorOrder { m_MessageOrder = 0.5f, m_CustomerOrder = () => runs++ });
+            HudManagerPatches.m_DelayedActions.Add(7, new HudManagerPatches.DelayedAction { m_Delay = 0.5f, m_Callback = () => runs++ });
             Lobby.Frame(0.3f);
             Assert.Equal(0, runs);
 
@@ -225,13 +225,13 @@ namespace TownOfImpostors.Tests
             Lobby.Frame(0.3f);
 
             Assert.Equal(1, runs);
-            Assert.Empty(ValueInitializer.m_ParameterInitializer);
+            Assert.Empty(HudManagerPatches.m_DelayedActions);
         }
 
         [Theory]
         [InlineData(Jester, 2, "小丑胜利")]
         [InlineData(Arsonist, 1, "纵火犯胜利")]
-        public void EndScreenMakesTheWinningJesterOrArsonistTheOnlyWinner(IgnoreDelimiterBehavior role, int exiled, string banner)
+        public void EndScreenMakesTheWinningJesterOrArsonistTheOnlyWinner(RoleId role, int exiled, string banner)
         {
             Host.CreateLobby(3);
             Start(1, (role, 2));
@@ -242,8 +242,8 @@ namespace TownOfImpostors.Tests
 
             Assert.Equal(new[] { "Player2" }, Winners);
             Assert.Equal(banner, end.WinText.Text);
-            Assert.Equal(Info(role).attrInitializer, end.WinText.Color);
-            Assert.Equal(Info(role).attrInitializer, end.BackgroundBar.material.color);
+            Assert.Equal(Info(role).color, end.WinText.Color);
+            Assert.Equal(Info(role).color, end.BackgroundBar.material.color);
         }
 
         [Fact]
@@ -258,13 +258,13 @@ namespace TownOfImpostors.Tests
 
             Assert.Equal(new[] { "Player0", "Player2" }, Winners);
             Assert.Equal("恋人胜利", end.WinText.Text);
-            Assert.Equal(AttrClass.m_Interpreter[ImageOrientation.Lover]._PropertyOrder, end.WinText.Color);
+            Assert.Equal(RoleRegistry.m_Modifiers[ModifierId.Lover]._Color, end.WinText.Color);
         }
 
         [Theory]
         [InlineData(Jester)]
         [InlineData(Arsonist)]
-        public void EndScreenTakesALosingJesterOrArsonistOffTheWinners(IgnoreDelimiterBehavior role)
+        public void EndScreenTakesALosingJesterOrArsonistOffTheWinners(RoleId role)
         {
             Host.CreateLobby(4);
             Start(1, (role, 2));
@@ -288,7 +288,7 @@ namespace TownOfImpostors.Tests
 
             meeting.Update();
 
-            Assert.True(DicOrderTask.@base);
+            Assert.True(MeetingHudPatches.inMeeting);
             Assert.Equal(new[] { "Player0 [2142FFFF](医生)[FFFFFFFF]", "Player1", "Player2", sheriffName }, meeting.DHCOPOOJCLN.Select(a => a.NameText.Text));
         }
 
@@ -300,14 +300,14 @@ namespace TownOfImpostors.Tests
             Host.Receive(147, new byte[] { 1, 0 });
             Host.Receive(154, new byte[] { 1 });
             Assert.Equal("Player0", Player(1).nameText.Text);
-            Assert.Single(FieldOrderTask._Thread);
+            Assert.Single(DecoyManager._Decoys);
             MeetingHud meeting = Lobby.Report(Player(0), null);
 
             // The game runs the meeting intro when the meeting opens.
             meeting.StartCoroutine(meeting.CoIntro(Player(0).JCLEEAHKPKG, null));
 
             Assert.Equal("Player1", Player(1).nameText.Text);
-            Assert.Empty(FieldOrderTask._Thread);
+            Assert.Empty(DecoyManager._Decoys);
         }
 
         [Fact]
@@ -319,8 +319,8 @@ namespace TownOfImpostors.Tests
 
             meeting.Close();
 
-            Assert.False(DicOrderTask.@base);
-            Assert.InRange(SecondsUntil(Proc.initializerInitializer), 7.0, 8.0);
+            Assert.False(MeetingHudPatches.inMeeting);
+            Assert.InRange(SecondsUntil(SheriffKillState.killCooldownStart), 7.0, 8.0);
         }
 
         [Theory]

@@ -15,12 +15,12 @@ namespace TownOfImpostors.Tests
 {
     public class NeutralRoleTests
     {
-        private const IgnoreDelimiterBehavior Jester = IgnoreDelimiterBehavior.Jester;
-        private const IgnoreDelimiterBehavior Arsonist = IgnoreDelimiterBehavior.Arsonist;
+        private const RoleId Jester = RoleId.Jester;
+        private const RoleId Arsonist = RoleId.Arsonist;
 
         private static IEnumerable<bool> Dead(int players) => Enumerable.Range(0, players).Select(Host.IsDead);
 
-        private static void Start(int players, int impostor, IgnoreDelimiterBehavior role, int holder)
+        private static void Start(int players, int impostor, RoleId role, int holder)
         {
             Host.CreateLobby(players);
             Host.StartMatch(impostor, role, holder);
@@ -29,7 +29,7 @@ namespace TownOfImpostors.Tests
         private static void Lovers(int players, int[] impostors, params int[] lovers)
         {
             Host.CreateLobby(players);
-            Host.StartMatch(impostors, new Dictionary<IgnoreDelimiterBehavior, int[]>(), lovers);
+            Host.StartMatch(impostors, new Dictionary<RoleId, int[]>(), lovers);
         }
 
         private static ChatController OpenChat(int[] impostors, params int[] lovers)
@@ -43,7 +43,7 @@ namespace TownOfImpostors.Tests
         private static void Douse()
         {
             Lobby.Frame();
-            Click(ServerInitializer._ParamsInitializer);
+            Click(CustomButtonManager._DouseButton);
             Lobby.Frame(5.1f);
         }
 
@@ -81,7 +81,7 @@ namespace TownOfImpostors.Tests
         public void EjectionLineNamesTheJesterAndBlanksItsTaskLine(byte customRoleOnEject, string line, string taskLine)
         {
             Start(4, 1, Jester, 2);
-            Lobby.SetOption(BaseInitializer.CustomRoleOnEject, customRoleOnEject);
+            Lobby.SetOption(CustomOptionId.CustomRoleOnEject, customRoleOnEject);
             ExileController exile = Lobby.Add<ExileController>("ExileController");
 
             exile.Begin(Player(2).JCLEEAHKPKG, false);
@@ -98,7 +98,7 @@ namespace TownOfImpostors.Tests
         public void JesterFixesOnlyConsolesTheOptionsAllow(byte canFix, bool allowImpostor, bool usable)
         {
             Start(3, 1, Jester, 0);
-            Lobby.SetOption(BaseInitializer.JesterCanFixSabotages, canFix);
+            Lobby.SetOption(CustomOptionId.JesterCanFixSabotages, canFix);
             Lobby.Add<MapRoom>("MapRoom").SabotageComms();
             Console console = Lobby.Add<Console>("CommsConsole");
             console.TaskTypes = new[] { CBFIAGIGOFA.FixComms };
@@ -116,15 +116,15 @@ namespace TownOfImpostors.Tests
             Place(2, 0.8f, 0f);
             Lobby.Frame();
 
-            Click(ServerInitializer._ParamsInitializer);
+            Click(CustomButtonManager._DouseButton);
             Lobby.Frame(2.5f);
 
-            Assert.True(PropertyTokenModel.m_Decorator.gameObject.activeSelf);
-            Assert.Equal(0.5f, PropertyTokenModel.m_Decorator.transform.localScale.x, 3);
+            Assert.True(ArsonistRole.m_ProgressBar.gameObject.activeSelf);
+            Assert.Equal(0.5f, ArsonistRole.m_ProgressBar.transform.localScale.x, 3);
             Lobby.Frame(2.6f);
-            Assert.False(PropertyTokenModel.m_Decorator.gameObject.activeSelf);
+            Assert.False(ArsonistRole.m_ProgressBar.gameObject.activeSelf);
             Assert.NotNull(Player(2).nameText.transform.FindChild("DousedIndicator"));
-            Assert.Equal(Colour(Player(2)), BodyColor(PropertyTokenModel.map[2].tagOrder));
+            Assert.Equal(Colour(Player(2)), BodyColor(ArsonistRole.dousedPlayers[2].iconRenderer));
             Assert.Equal(Colour(Player(0)), BodyColor(Player(0).LNMJKMLHMIM));
         }
 
@@ -141,7 +141,7 @@ namespace TownOfImpostors.Tests
             Lobby.Frame();
             int sent = AmongUsClient.Instance.SentRpcs.Count;
 
-            Click(ServerInitializer.m_ImporterInitializer);
+            Click(CustomButtonManager.m_IgniteButton);
 
             Assert.Equal(allDoused ? new byte[] { 152 } : new byte[0], Host.SentSince(sent).Select(m => m.CallId));
             Assert.Equal(new[] { false, allDoused, allDoused }, Dead(3));
@@ -153,8 +153,8 @@ namespace TownOfImpostors.Tests
         public void MustRefuelLimitsDousesUntilTheGasCanRefills()
         {
             Host.CreateLobby(3);
-            Lobby.SetOption(BaseInitializer.ArsonistMustRefuel, 1);
-            Lobby.SetOption(BaseInitializer.ArsonistDouseCount, 1);
+            Lobby.SetOption(CustomOptionId.ArsonistMustRefuel, 1);
+            Lobby.SetOption(CustomOptionId.ArsonistDouseCount, 1);
             Host.StartMatch(1, Arsonist, 0);
             Place(1, 0.5f, 0f);
             Place(2, 0f, 0.5f);
@@ -165,17 +165,17 @@ namespace TownOfImpostors.Tests
             Lobby.Ship.NormalTasks = new[] { fuel };
             Douse();
             Douse();
-            Assert.Single(PropertyTokenModel.map);
-            Assert.True(PropertyTokenModel.m_Database.gameObject.activeSelf);
+            Assert.Single(ArsonistRole.dousedPlayers);
+            Assert.True(ArsonistRole.m_GasCanArrow.gameObject.activeSelf);
 
             GameObject.Find("gasCanConsole").GetComponent<Console>().Use();
             RefuelStage stage = Camera.main.GetComponentInChildren<RefuelStage>();
             stage.KNAMGBIICAG = true;
             stage.Close();
 
-            Assert.Equal(1, PropertyTokenModel._Filter);
+            Assert.Equal(1, ArsonistRole._DousesLeft);
             Douse();
-            Assert.Equal(2, PropertyTokenModel.map.Count);
+            Assert.Equal(2, ArsonistRole.dousedPlayers.Count);
         }
 
         [Theory]
@@ -184,7 +184,7 @@ namespace TownOfImpostors.Tests
         public void GameContinuesWhileTheArsonistLivesPerOption(byte option, bool over)
         {
             Start(4, 1, Arsonist, 2);
-            Lobby.SetOption(BaseInitializer.GameContinuesWithArsonist, option);
+            Lobby.SetOption(CustomOptionId.GameContinuesWithArsonist, option);
             Player(1).MurderPlayer(Player(0));
             Player(1).MurderPlayer(Player(3));
             TempData.winners.Clear();
@@ -214,8 +214,8 @@ namespace TownOfImpostors.Tests
         public void LoverDiesWithTheOtherPerOption(byte dieTogether, bool dead)
         {
             Lovers(4, new[] { 1 }, 0, 2);
-            Lobby.SetOption(BaseInitializer.LoversModifier, 1);
-            Lobby.SetOption(BaseInitializer.LoversDieTogether, dieTogether);
+            Lobby.SetOption(CustomOptionId.LoversModifier, 1);
+            Lobby.SetOption(CustomOptionId.LoversDieTogether, dieTogether);
 
             Player(1).MurderPlayer(Player(2));
 
@@ -228,7 +228,7 @@ namespace TownOfImpostors.Tests
         public void LoversWinOnlyWhenThreeAreLeft(bool threeLeft)
         {
             Lovers(5, new[] { 1 }, 0, 2);
-            Lobby.SetOption(BaseInitializer.LoversModifier, 1);
+            Lobby.SetOption(CustomOptionId.LoversModifier, 1);
             Player(1).MurderPlayer(Player(3));
             if (threeLeft) Player(1).MurderPlayer(Player(4));
 
@@ -242,28 +242,28 @@ namespace TownOfImpostors.Tests
         public void LoverToggleSwitchesTheChannelOfAnImpostorLover()
         {
             ChatController chat = OpenChat(new[] { 0 }, 0, 2);
-            string before = Product.expression.Text;
+            string before = ChatPatches.chatToggleText.Text;
 
-            Product._Indexer.GetComponent<ButtonBehavior>().OnClick.Invoke();
+            ChatPatches._LoverToggleButton.GetComponent<ButtonBehavior>().OnClick.Invoke();
             chat.Update();
 
-            Assert.True(Product._Indexer.activeSelf);
-            Assert.Equal(new[] { "内鬼私聊", "恋人私聊" }.Single(l => l != before), Product.expression.Text);
+            Assert.True(ChatPatches._LoverToggleButton.activeSelf);
+            Assert.Equal(new[] { "内鬼私聊", "恋人私聊" }.Single(l => l != before), ChatPatches.chatToggleText.Text);
         }
 
         [Fact]
         public void ChatLabelWorksBeforeTheToggleSpriteLoadsAndTheSpriteFollows()
         {
             Lovers(4, new[] { 0 });
-            ParserTokenModel._Template.Remove(Reponse.LoverToggleButton, out Sprite sprite);
-            Object.Destroy(Product._Indexer);
+            CustomSprites._Sprites.Remove(SpriteName.LoverToggleButton, out Sprite sprite);
+            Object.Destroy(ChatPatches._LoverToggleButton);
 
             Lobby.Hud.Chat.Update();
-            Assert.Equal("内鬼私聊", Product.expression.Text);
-            ParserTokenModel._Template.Add(Reponse.LoverToggleButton, sprite);
+            Assert.Equal("内鬼私聊", ChatPatches.chatToggleText.Text);
+            CustomSprites._Sprites.Add(SpriteName.LoverToggleButton, sprite);
             Lobby.Hud.Chat.Update();
 
-            Assert.Same(sprite, Product._State.sprite);
+            Assert.Same(sprite, ChatPatches._LoverToggleRenderer.sprite);
         }
 
         [Theory]
@@ -280,7 +280,7 @@ namespace TownOfImpostors.Tests
 
             Assert.Equal(sent, Hazel.MessageReader.Get(Host.SentSince(count).Single().Bytes).ReadString());
             Assert.Equal(new[] { line }, chat.Lines);
-            Assert.Equal(sent != "hi", Product.expression.enabled);
+            Assert.Equal(sent != "hi", ChatPatches.chatToggleText.enabled);
         }
 
         [Theory]
@@ -317,7 +317,7 @@ namespace TownOfImpostors.Tests
             Host.CreateLobby(3);
             Lobby.StartMatch(1);
             Player(1).MurderPlayer(Player(2));
-            Color grey = AuthenticationParserProperty._Printer;
+            Color grey = CommsAnonymity._AnonymousGrey;
 
             Lobby.Add<MapRoom>("MapRoom").SabotageComms();
             Fade();

@@ -1,7 +1,7 @@
 namespace TownOfImpostors.Enums
 {
     /// <summary>
-    /// Call ids of the add-on's RPCs, matching the cases in MockInitializer.MerchantOrder. 144 is
+    /// Call ids of the add-on's RPCs, matching the cases in PlayerControlPatches.PlayerControlHandleRpcPatch. 144 is
     /// not used.
     /// </summary>
     public enum CustomRPC : byte

@@ -1,0 +1,56 @@
+namespace TownOfImpostors.Configurations
+{
+    /// <summary>
+    /// Values are implicit and count from 0 in declaration order, so AJScarf_Darkbrussel is 0 and
+    /// DanCat_Antian is 44. Inserting, removing or reordering an entry renumbers every later one,
+    /// so new entries go at the end.
+    /// </summary>
+    public enum CustomHatName : int
+    {
+        AJScarf_Darkbrussel,
+        AliceHat_FingerStripes_back,
+        AppleHat_Darkbrussel_bounce,
+        BearHat_Darkbrussel,
+        BekahPandaHat_Darkbrussel,
+        Bunny_Darkbrussel,
+        CarrotTop_MyBalls_bounce,
+        ChocoCone_Darkbrussel,
+        CutMetHat_CutMet_bounce,
+        DarkScarfFace_Darkbrussel,
+        DarkScarf_Darkbrussel,
+        Devil_Darkbrussel_back,
+        FingyHat_FingerStripes,
+        IcyLatteHat_FingerStripes,
+        JonyAngriFace_Darkbrussel,
+        NekoDark_Darkbrussel,
+        NekoPink_Darkbrussel,
+        PaulaHat_devilmaycats,
+        RiddlerHat_FingerStripes_bounce,
+        StrawberryCone_Darkbrussel,
+        TrafficCone_Darkbrussel_bounce,
+        VanillaCone_Darkbrussel,
+        AntianAngry_Antian,
+        AntianCry_Antian,
+        AntianHappy_Antian,
+        AntianKnife_Antian,
+        AntianM_Antian,
+        beizhai_Antian_bounce,
+        Daze_Antian,
+        Jester_Antian,
+        Komet_Antian,
+        LaiCry_Antian,
+        Laoli_Antian_bounce,
+        NingAngry_Antian,
+        Ningblush_Antian,
+        NingCry_Antian,
+        NingHappy_Antian,
+        Petoor_Antian,
+        Police_Antian,
+        StupidLai_Antian,
+        Tengo_Zheng,
+        Xshao_Antian,
+        Zhuoude_Antian,
+        DanDan_Antian,
+        DanCat_Antian,
+    }
+}

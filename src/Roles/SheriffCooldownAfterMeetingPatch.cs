@@ -1,0 +1,25 @@
+using System;
+using HarmonyLib;
+using Hazel;
+using UnityEngine;
+using TownOfImpostors.Composer;
+
+using TownOfImpostors.Guis;
+using Object = Il2CppSystem.Object;
+
+namespace TownOfImpostors.Roles
+{
+    [HarmonyPatch]
+    public static class SheriffCooldownAfterMeetingPatch
+    {
+        [HarmonyPatch(typeof(MeetingHud), "Close")]
+        public static void Postfix(MeetingHud __instance)
+        {
+            var utcMs = DateTime.UtcNow;
+            Shared.SheriffKillState.killCooldownStart = utcMs;
+            // Sets SheriffKillState.killCooldownStart to eight seconds after the current UTC time
+            // whenever a meeting closes.
+            Shared.SheriffKillState.killCooldownStart = Shared.SheriffKillState.killCooldownStart.AddSeconds(8);
+        }
+    }
+}

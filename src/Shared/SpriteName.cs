@@ -1,0 +1,53 @@
+namespace TownOfImpostors.Shared
+{
+    /// <summary>
+    /// Sprite keys, one for each image SpriteResources adds, in the order they are added.
+    /// </summary>
+    public enum SpriteName
+    {
+        Drag,
+        Drop,
+        Dispose,
+        Revive,
+        Disguise,
+        Unveil,
+        SampleDna,
+        Shoot,
+        AgentCams,
+        AgentRadar,
+        AgentVitals,
+        AgentLogs,
+        DoctorDrag,
+        DoctorDrop,
+        Footprint,
+        Bloodprint,
+        Douse,
+        Ignite,
+        OilDroplet,
+        Sample0,
+        DNAFrameOutline,
+        DNAFrameLayer,
+        DNALiquid,
+        DNASampleText,
+        ResetSettings,
+        NextSettings,
+        PrevSettings,
+        BloodSplat,
+        InformantArrow,
+        ArsonistArrow,
+        FireBurn,
+        DecoyArrow,
+        DecoyImpostor,
+        DecoyTrickster,
+        DestroyDecoyImpostor,
+        DestroyDecoyTrickster,
+        SwapDecoyImpostor,
+        SwapDecoyTrickster,
+        DecoySmoke0,
+        DecoySmoke1,
+        ProgressBar,
+        ProgressBarBack,
+        LoversHeart,
+        LoverToggleButton,
+    }
+}
