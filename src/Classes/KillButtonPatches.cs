@@ -8,8 +8,6 @@ using UnityEngine;
 
 using TownOfImpostors.Composer;
 using TownOfImpostors.Writers;
-using TownOfImpostors.Gamemode;
-using TownOfImpostors.Guis;
 
 using TownOfImpostors.Definitions;
 using TownOfImpostors.Roles;

@@ -8,7 +8,6 @@ using Random = System.Random;
 using PlayerInfo = GameData.OFKOJOKOOAK;
 using System;
 using TownOfImpostors.Roles;
-using TownOfImpostors.CustomOption;
 using TownOfImpostors.Writers;
 using TownOfImpostors.Composer;
 

@@ -7,7 +7,6 @@ using Hazel;
 using UnityEngine.UI;
 using TownOfImpostors.Models;
 using static TownOfImpostors.Shared.SpriteName;
-using TownOfImpostors.Contexts;
 using static TownOfImpostors.Writers.CustomOptionId;
 using static TownOfImpostors.Exporters.RoleId;
 

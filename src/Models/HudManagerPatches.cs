@@ -11,7 +11,6 @@ using TownOfImpostors.Properties;
 
 using TownOfImpostors.Consumers;
 
-using TownOfImpostors.Guis;
 using TownOfImpostors.Shared;
 
 using TownOfImpostors.Tasks;

@@ -4,7 +4,6 @@ using Hazel;
 using UnityEngine;
 using TownOfImpostors.Composer;
 
-using TownOfImpostors.Guis;
 using Object = Il2CppSystem.Object;
 
 namespace TownOfImpostors.Roles

@@ -5,7 +5,6 @@ using HarmonyLib;
 using TownOfImpostors.Composer;
 using TownOfImpostors.Exporters;
 using TownOfImpostors.Classes;
-using TownOfImpostors.Enumerators;
 using TownOfImpostors.Models;
 using TownOfImpostors.Properties;
 using TownOfImpostors.Roles;

@@ -2,20 +2,14 @@ using BepInEx.Configuration;
 using Hazel;
 using HarmonyLib;
 using Il2CppSystem;
-using TownOfImpostors.Extensions;
 using TownOfImpostors.Roles;
 using TownOfImpostors.Tasks;
 using TownOfImpostors.Configurations;
-using TownOfImpostors.Modifiers;
-using TownOfImpostors.Patches;
 using TownOfImpostors.Shared;
 using TownOfImpostors.Exporters;
 using TownOfImpostors.Classes;
 using TownOfImpostors.Models;
-using TownOfImpostors.Interfaces;
-using TownOfImpostors.OrderDialogues;
 using TownOfImpostors.Composer;
-using TownOfImpostors.CustomObjects;
 using UnityEngine;
 
 namespace TownOfImpostors.Writers
