@@ -104,13 +104,13 @@ namespace TownOfImpostors.Classes
                     // The text and the background bar share one colour, read from the role's
                     // entry.
                     __instance.WinText.Color = RoleRegistry.roles[Exporters.RoleId.Jester].m_Info.color;
-                    ((Renderer)__instance.BackgroundBar).material.color = RoleRegistry.roles[Exporters.RoleId.Jester].m_Info.color;
+                    __instance.BackgroundBar.material.color = RoleRegistry.roles[Exporters.RoleId.Jester].m_Info.color;
                 }
                 else if (OptionTables.GetBoolFromReference(TownOfImpostors.Writers.CustomOptionId.ArsonistToggle) && Models.ArsonistRole.m_ArsonistWon)
                 {
                     __instance.WinText.Text = "纵火犯胜利";
                     __instance.WinText.Color = RoleRegistry.roles[Exporters.RoleId.Arsonist].m_Info.color;
-                    ((Renderer)__instance.BackgroundBar).material.color = RoleRegistry.roles[Exporters.RoleId.Arsonist].m_Info.color;
+                    __instance.BackgroundBar.material.color = RoleRegistry.roles[Exporters.RoleId.Arsonist].m_Info.color;
                 }
                 else if (OptionTables.GetBoolFromReference(TownOfImpostors.Writers.CustomOptionId.LoversModifier) && LoverPair.m_LoversWin)
                 {
@@ -118,7 +118,7 @@ namespace TownOfImpostors.Classes
                     // The Lovers colour comes from m_Modifiers, keyed by ModifierId, not
                     // from candidate.
                     __instance.WinText.Color = RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover]._Color;
-                    ((Renderer)__instance.BackgroundBar).material.color = RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover]._Color;
+                    __instance.BackgroundBar.material.color = RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover]._Color;
                 }
             }
         }

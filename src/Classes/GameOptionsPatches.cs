@@ -195,9 +195,7 @@ namespace TownOfImpostors.Classes
 
                 // New rows are appended to the menu's own list. The scroll bound and the bookmark
                 // positions both index into it.
-                OptionBehaviour[] menuOptions = __instance.IGFJIPMAJHF;
-                OptionBehaviour[] allOptions = menuOptions.Concat(_AddedRows).ToArray<OptionBehaviour>();
-                __instance.IGFJIPMAJHF = allOptions;
+                __instance.IGFJIPMAJHF = __instance.IGFJIPMAJHF.Concat(_AddedRows).ToArray<OptionBehaviour>();
 
                 CreateBookmarks(__instance);
             }
@@ -302,7 +300,7 @@ namespace TownOfImpostors.Classes
                 // Rows start at -7.85 and each added row is 0.5 lower. For example, the third
                 // added row sits at -9.35. The counter is shared by every Add* method, so it must
                 // be reset before a rebuild.
-                numberOption.transform.localPosition = new Vector3(numberOption.transform.localPosition.x, -7.85f - 0.5f * (float)m_AddedRowCount, numberOption.transform.localPosition.z);
+                numberOption.transform.localPosition = new Vector3(numberOption.transform.localPosition.x, -7.85f - 0.5f * m_AddedRowCount, numberOption.transform.localPosition.z);
                 numberOption.transform.GetChild(1).gameObject.SetActive(false);
                 numberOption.transform.GetChild(2).gameObject.SetActive(false);
                 numberOption.TitleText.Text = "";
@@ -320,7 +318,7 @@ namespace TownOfImpostors.Classes
                     toggleOption.OnValueChanged = (Il2CppSystem.Action<OptionBehaviour>)new System.Action<OptionBehaviour>((response) =>
                     {
                     });
-                    toggleOption.transform.localPosition = new Vector3(toggleOption.transform.localPosition.x, -7.85f - 0.5f * (float)m_AddedRowCount, toggleOption.transform.localPosition.z);
+                    toggleOption.transform.localPosition = new Vector3(toggleOption.transform.localPosition.x, -7.85f - 0.5f * m_AddedRowCount, toggleOption.transform.localPosition.z);
                     // Children 1 and 2 are hidden so only the title text remains visible.
                     toggleOption.transform.GetChild(1).gameObject.SetActive(false);
                     toggleOption.transform.GetChild(2).gameObject.SetActive(false);
@@ -348,9 +346,9 @@ namespace TownOfImpostors.Classes
                 if (numberOption != null)
                 {
                     numberOption.OnValueChanged = (Il2CppSystem.Action<OptionBehaviour>)new System.Action<OptionBehaviour>(OnValueChanged);
-                    numberOption.transform.localPosition = new Vector3(numberOption.transform.localPosition.x, -7.85f - 0.5f * (float)m_AddedRowCount, numberOption.transform.localPosition.z);
+                    numberOption.transform.localPosition = new Vector3(numberOption.transform.localPosition.x, -7.85f - 0.5f * m_AddedRowCount, numberOption.transform.localPosition.z);
                     numberOption.Title = title;
-                    numberOption.Value = (float)value;
+                    numberOption.Value = value;
                     // Percentages run from 0 to 100 in steps of 5.
                     numberOption.ValidRange.min = 0f;
                     numberOption.ValidRange.max = 100f;
@@ -371,9 +369,9 @@ namespace TownOfImpostors.Classes
                 if (numberOption != null)
                 {
                     numberOption.OnValueChanged = (Il2CppSystem.Action<OptionBehaviour>)new System.Action<OptionBehaviour>(OnValueChanged);
-                    numberOption.transform.localPosition = new Vector3(numberOption.transform.localPosition.x, -7.85f - 0.5f * (float)m_AddedRowCount, numberOption.transform.localPosition.z);
+                    numberOption.transform.localPosition = new Vector3(numberOption.transform.localPosition.x, -7.85f - 0.5f * m_AddedRowCount, numberOption.transform.localPosition.z);
                     numberOption.Title = title;
-                    numberOption.Value = (float)value;
+                    numberOption.Value = value;
                     numberOption.ValidRange.min = minValue;
                     numberOption.ValidRange.max = maxValue;
                     string text = "";
@@ -392,9 +390,9 @@ namespace TownOfImpostors.Classes
                 if (numberOption)
                 {
                     numberOption.OnValueChanged = (Il2CppSystem.Action<OptionBehaviour>)new System.Action<OptionBehaviour>(OnValueChanged);
-                    numberOption.transform.localPosition = new Vector3(numberOption.transform.localPosition.x, -7.85f - 0.5f * (float)m_AddedRowCount, numberOption.transform.localPosition.z);
+                    numberOption.transform.localPosition = new Vector3(numberOption.transform.localPosition.x, -7.85f - 0.5f * m_AddedRowCount, numberOption.transform.localPosition.z);
                     numberOption.Title = title;
-                    numberOption.Value = (float)value;
+                    numberOption.Value = value;
                     numberOption.ValidRange.min = minValue;
                     numberOption.ValidRange.max = maxValue;
                     numberOption.Increment = increments;
@@ -415,7 +413,7 @@ namespace TownOfImpostors.Classes
                 if (toggleOption != null)
                 {
                     toggleOption.OnValueChanged = (Il2CppSystem.Action<OptionBehaviour>)new System.Action<OptionBehaviour>(OnValueChanged);
-                    toggleOption.transform.localPosition = new Vector3(toggleOption.transform.localPosition.x, -7.85f - 0.5f * (float)m_AddedRowCount, toggleOption.transform.localPosition.z);
+                    toggleOption.transform.localPosition = new Vector3(toggleOption.transform.localPosition.x, -7.85f - 0.5f * m_AddedRowCount, toggleOption.transform.localPosition.z);
                     toggleOption.Title = title;
                     // Only a stored 1 shows as checked. Any other value shows as unchecked.
                     toggleOption.CheckMark.enabled = value == 1;
@@ -461,7 +459,7 @@ namespace TownOfImpostors.Classes
                         TranslationControllerGetStringPatch.Prefix(__instance.Title, ref text);
                         __instance.TitleText.Text = text;
                         __instance.OnValueChanged = (Il2CppSystem.Action<OptionBehaviour>)new System.Action<OptionBehaviour>(GameOptionsMenuStartPatch.OnValueChanged);
-                        __instance.Value = (float)OptionTables.optionRows[i].m_Value;
+                        __instance.Value = OptionTables.optionRows[i].m_Value;
                         __instance.enabled = true;
                         return false;
                     }
@@ -610,7 +608,7 @@ namespace TownOfImpostors.Classes
                         // The type check is exact, so a row of any other type keeps its old
                         // display. Rows are looked up by id, not by list position.
                         if (_RowBindings[i].optionRow.GetType() == typeof(NumberOption))
-                            ((NumberOption)_RowBindings[i].optionRow).Value = (float)OptionTables.GetValueFromReference(_RowBindings[i].m_OptionReference);
+                            ((NumberOption)_RowBindings[i].optionRow).Value = OptionTables.GetValueFromReference(_RowBindings[i].m_OptionReference);
                         else if (_RowBindings[i].optionRow.GetType() == typeof(ToggleOption))
                             ((ToggleOption)_RowBindings[i].optionRow).CheckMark.enabled = OptionTables.GetValueFromReference(_RowBindings[i].m_OptionReference) == 1;
                     }

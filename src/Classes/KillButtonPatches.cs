@@ -40,11 +40,12 @@ namespace TownOfImpostors.Classes
                         RpcHandler.RpcImpostorFriendlyFire();
                         return false;
                     }
-                    // Target ids of 200 or more take the decoy RPC. A missing target falls back to
-                    // 0x23, which is below 200. The decoy RPC replaces the original PerformKill.
+                    // Target ids of DecoyManager.m_DecoyIdOffset (200) or more take the decoy RPC. A
+                    // missing target falls back to 0x23, which is below 200. The decoy RPC replaces
+                    // the original PerformKill.
                     if (PlayerControlExtensions.IsImpostor(PlayerControl.LocalPlayer) &&
                     HudManagerPatches._HudManager?.KillButton != null &&
-                    !HudManagerPatches._HudManager.KillButton.isCoolingDown && (HudManagerPatches._HudManager?.KillButton?.CurrentTarget?.PlayerId ?? 0x23) >= 200)
+                    !HudManagerPatches._HudManager.KillButton.isCoolingDown && (HudManagerPatches._HudManager?.KillButton?.CurrentTarget?.PlayerId ?? 0x23) >= Tasks.DecoyManager.m_DecoyIdOffset)
                     {
                         RpcHandler.RpcMurderDecoy(PlayerControl.LocalPlayer.PlayerId, HudManagerPatches._HudManager.KillButton.CurrentTarget.PlayerId);
                         return false;
@@ -55,7 +56,7 @@ namespace TownOfImpostors.Classes
                     if (RoleRegistry.IsSheriff(PlayerControl.LocalPlayer.PlayerId) &&
                         Shared.SheriffKillState.SheriffKillTimer() <= 0f)
                     {
-                        if ((HudManagerPatches._HudManager?.KillButton?.CurrentTarget?.PlayerId ?? 0x23) >= 200)
+                        if ((HudManagerPatches._HudManager?.KillButton?.CurrentTarget?.PlayerId ?? 0x23) >= Tasks.DecoyManager.m_DecoyIdOffset)
                             RpcHandler.RpcMurderDecoy(PlayerControl.LocalPlayer.PlayerId, HudManagerPatches._HudManager.KillButton.CurrentTarget.PlayerId);
                         else if (Shared.SheriffKillState.m_SheriffTarget != null) RpcHandler.RpcSheriffKill();
 

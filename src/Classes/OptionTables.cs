@@ -56,12 +56,12 @@ namespace TownOfImpostors.Classes
         }
 
         /// <summary>
-        /// Built when OptionTables is first used. It reads RoleRegistry.m_Modifiers[0], so that entry
+        /// Built when OptionTables is first used. It reads RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover], so that entry
         /// must already exist at that point, or type initialization fails.
         /// </summary>
         public static ModifierInfo[] _Modifiers = new[]
         {
-            new ModifierInfo() { label = "恋人", toggleOption = LoversModifier, _ChanceOption = LoversModifierChance, m_Color = RoleRegistry.m_Modifiers[0]._Color, m_HexColor = RoleRegistry.m_Modifiers[0].m_HexColor },
+            new ModifierInfo() { label = "恋人", toggleOption = LoversModifier, _ChanceOption = LoversModifierChance, m_Color = RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover]._Color, m_HexColor = RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover].m_HexColor },
         };
 
         /// <summary>

@@ -256,7 +256,7 @@ namespace TownOfImpostors.Classes
             {
                 id = 0,
                 m_Name = "Lovers",
-                _Color = new Color(255, 94, 220, byte.MaxValue) / (float)byte.MaxValue,
+                _Color = new Color(255, 94, 220, byte.MaxValue) / byte.MaxValue,
                 m_HexColor = $"FF5EDCFF",
                 playerIds = new List<byte>()
             });

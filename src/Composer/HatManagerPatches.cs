@@ -100,8 +100,7 @@ namespace TownOfImpostors.Composer
                 // This does nothing if the folder exists. On a first run it creates an empty
                 // folder, and no file hats are loaded.
                 Directory.CreateDirectory(directory);
-                string[] files = Directory.GetFiles(directory, "*.png");
-                return files.Select(CreateHatFromFile).ToList();
+                return Directory.GetFiles(directory, "*.png").Select(CreateHatFromFile).ToList();
             }
 
             public static bool Prefix(HatManager __instance)

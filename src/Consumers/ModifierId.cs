@@ -1,7 +1,7 @@
 namespace TownOfImpostors.Consumers
 {
     /// <summary>
-    /// Modifier id. Lovers is the only modifier and must be 0, the key read as m_Modifiers[0].
+    /// Modifier id, the key of RoleRegistry.m_Modifiers. Lovers is the only modifier.
     /// </summary>
     public enum ModifierId
     {

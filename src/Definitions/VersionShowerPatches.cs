@@ -82,8 +82,8 @@ namespace TownOfImpostors.Definitions
                 // credits go on the version shower itself.
                 var foundTextMeshes = (TextRenderer[])Object.FindObjectsOfType<TextRenderer>();
                 for (var i = 0; i < foundTextMeshes.Length; i++)
-                    if (((TextRenderer)foundTextMeshes[i]).Text.Contains("Reactor"))
-                        reactorText = (TextRenderer)foundTextMeshes[i];
+                    if (foundTextMeshes[i].Text.Contains("Reactor"))
+                        reactorText = foundTextMeshes[i];
 
                 var modeState = _StreamerModeOn ? "开" : "关";
 

@@ -25,10 +25,8 @@ namespace TownOfImpostors.Models
                 if (SpriteResources._Textures.TryGetValue(spriteKey[i], out spriteConfig))
                 {
                     var texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-                    var assembly = System.Reflection.Assembly.GetExecutingAssembly();
-                    using var stream = assembly.GetManifestResourceStream(spriteConfig.resourceName);
-                    var byteArray = Helpers.ReadFully(stream);
-                    ImageLoader.LoadImage(texture, byteArray, false);
+                    using var stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(spriteConfig.resourceName);
+                    ImageLoader.LoadImage(texture, Helpers.ReadFully(stream), false);
 
                     // The progress bar sprite pivots at its left-centre point, so the bar fills from
                     // its left edge. Every other sprite pivots at its centre.

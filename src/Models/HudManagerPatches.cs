@@ -144,7 +144,7 @@ namespace TownOfImpostors.Models
                         // The sheriff's cooldown shows the remaining timer against the configured
                         // maximum.
                         _KillButton.SetCoolDown(Shared.SheriffKillState.SheriffKillTimer(),
-                            (float)OptionTables.GetValueFromReference(CustomOptionId.SheriffKillCooldown));
+                            OptionTables.GetValueFromReference(CustomOptionId.SheriffKillCooldown));
 
                         // Pressing Q goes through PerformKill, so the KillButtonPatches prefix decides
                         // what happens.

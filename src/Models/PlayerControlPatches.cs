@@ -9,6 +9,7 @@ using TownOfImpostors.Classes;
 using TownOfImpostors.Shared;
 using TownOfImpostors.Roles;
 using TownOfImpostors.Consumers;
+using TownOfImpostors.Enums;
 using TownOfImpostors.Tasks;
 using TownOfImpostors.Definitions;
 using TownOfImpostors.Exporters;
@@ -31,8 +32,7 @@ namespace TownOfImpostors.Models
                 if (RoleRegistry.IsJester(PlayerControl.LocalPlayer.PlayerId) || RoleRegistry.IsArsonist(PlayerControl.LocalPlayer.PlayerId))
                 {
                     ImportantTextTask importantTextTask = new GameObject("FakeTasks").AddComponent<ImportantTextTask>();
-                    PlayerTask playerTask = importantTextTask;
-                    playerTask.GJAPPOMNAIO(999u);
+                    importantTextTask.GJAPPOMNAIO(999u);
                     importantTextTask.transform.SetParent(__instance.transform, worldPositionStays: false);
                     importantTextTask.Text = "[FFFFFFFF]假任务:[FFFFFFFF]";
                     __instance.myTasks.Insert(0, importantTextTask);
@@ -45,8 +45,7 @@ namespace TownOfImpostors.Models
                     if (roles.TryGetValue(candidateDefs[i], out role) && role.m_PlayerIds.Contains(PlayerControl.LocalPlayer.PlayerId))
                     {
                         ImportantTextTask roleTask = new GameObject("RoleDescription").AddComponent<ImportantTextTask>();
-                        PlayerTask playerTask = roleTask;
-                        playerTask.GJAPPOMNAIO(999u);
+                        roleTask.GJAPPOMNAIO(999u);
                         roleTask.transform.SetParent(__instance.transform, worldPositionStays: false);
                         roleTask.Text = role.m_Info.m_TaskText + "\n";
                         __instance.myTasks.Insert(0, roleTask);
@@ -57,8 +56,7 @@ namespace TownOfImpostors.Models
                 if ((m_Modifiers[ModifierId.Lover].playerIds.Count == 2) && RoleRegistry.IsLover(PlayerControl.LocalPlayer.PlayerId))
                 {
                     ImportantTextTask importantTextTask2 = new GameObject("LoverDescription").AddComponent<ImportantTextTask>();
-                    PlayerTask playerTask = importantTextTask2;
-                    playerTask.GJAPPOMNAIO(999u);
+                    importantTextTask2.GJAPPOMNAIO(999u);
                     importantTextTask2.transform.SetParent(__instance.transform, worldPositionStays: false);
                     string text = "";
                     if (LoverPair.firstLover.PlayerId == PlayerControl.LocalPlayer.PlayerId)
@@ -105,103 +103,99 @@ namespace TownOfImpostors.Models
                 {
                     switch (callId)
                     {
-                        case 140:
+                        case (int)CustomRPC.DragBody:
                             {
                                 byte reporter = message.ReadByte();
                                 byte bodyParentId = message.ReadByte();
                                 RpcHandler.DragBody(reporter, bodyParentId);
                                 break; 
                             }
-                        case 141:
+                        case (int)CustomRPC.DropBody:
                             {
-                                byte playerId = message.ReadByte();
-                                RpcHandler.DropBody(playerId);
+                                RpcHandler.DropBody(message.ReadByte());
                                 break; 
                             }
-                        case 142:
+                        case (int)CustomRPC.RevivePlayer:
                             {
                                 byte reporter = message.ReadByte();
                                 byte target = message.ReadByte();
                                 RpcHandler.RevivePlayer(reporter, target);
                                 break; 
                             }
-                        case 143:
+                        case (int)CustomRPC.SetRoles:
                             {
                                 RpcHandler.SetRoles(message);
                                 break; 
                             }
-                        case 145:
+                        case (int)CustomRPC.SyncSettings:
                             {
                                 RpcHandler.SyncSettings(message);
                                 break; 
                             }
-                        case 146:
+                        case (int)CustomRPC.SheriffKill:
                             {
                                 RpcHandler.SheriffKill(message);
                                 break; 
                             }
-                        case 147:
+                        case (int)CustomRPC.ActivateDisguise:
                             {
                                 PlayerControl disguiser = Helpers.GetPlayerById(message.ReadByte());
                                 PlayerControl target = Helpers.GetPlayerById(message.ReadByte());
                                 RpcHandler.ActivateDisguise(disguiser, target);
                                 break; 
                             }
-                        case 148:
+                        case (int)CustomRPC.DeactivateDisguise:
                             {
                                 PlayerControl disguisedPlayer = Helpers.GetPlayerById(message.ReadByte());
                                 PlayerControl target = Helpers.GetPlayerById(message.ReadByte());
                                 RpcHandler.ActivateDisguise(disguisedPlayer, target);
                                 break; 
                             }
-                        case 149:
+                        case (int)CustomRPC.ClearAllDisguises:
                             {
                                 DisguiseState.ClearAllDisguises();
                                 break; 
                             }
-                        case 150:
+                        case (int)CustomRPC.DisposeBody:
                             {
-                                byte playerId = message.ReadByte();
-                                RpcHandler.DisposeBody(playerId);
+                                RpcHandler.DisposeBody(message.ReadByte());
                                 break; 
                             }
-                        case 151:
+                        case (int)CustomRPC.DropAllBodies:
                             {
                                 DragBodyState.DropAllBodies();
                                 break; 
                             }
-                        case 152:
+                        case (int)CustomRPC.ArsonistIgnite:
                             {
                                 RpcHandler.Ignite();
                                 break; 
                             }
-                        case 153:
+                        case (int)CustomRPC.ImpostorFriendlyFire:
                             {
                                 RpcHandler.ImpostorFriendlyFireKill(message);
                                 break; 
                             }
-                        case 154:
+                        case (int)CustomRPC.CreateDecoy:
                             {
                                 DecoyManager.CreateDecoy(Helpers.GetPlayerById(message.ReadByte()));
                                 break; 
                             }
-                        case 155:
+                        case (int)CustomRPC.DestroyDecoy:
                             {
-                                byte playerId = message.ReadByte();
-                                DecoyManager.DestroyDecoy(playerId);
+                                DecoyManager.DestroyDecoy(message.ReadByte());
                                 break; 
                             }
-                        case 156:
+                        case (int)CustomRPC.MurderDecoy:
                             {
                                 PlayerControl decoyKiller = Helpers.GetPlayerById(message.ReadByte());
                                 byte bodyParentId = message.ReadByte();
                                 DecoyManager.MurderDecoy(decoyKiller, bodyParentId);
                                 break; 
                             }
-                        case 157:
+                        case (int)CustomRPC.SwapDecoy:
                             {
-                                byte playerId = message.ReadByte();
-                                DecoyManager.SwapDecoy(playerId);
+                                DecoyManager.SwapDecoy(message.ReadByte());
                                 break; 
                             }
                     }

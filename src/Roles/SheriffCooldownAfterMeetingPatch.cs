@@ -14,8 +14,7 @@ namespace TownOfImpostors.Roles
         [HarmonyPatch(typeof(MeetingHud), "Close")]
         public static void Postfix(MeetingHud __instance)
         {
-            var utcMs = DateTime.UtcNow;
-            Shared.SheriffKillState.killCooldownStart = utcMs;
+            Shared.SheriffKillState.killCooldownStart = DateTime.UtcNow;
             // Sets SheriffKillState.killCooldownStart to eight seconds after the current UTC time
             // whenever a meeting closes.
             Shared.SheriffKillState.killCooldownStart = Shared.SheriffKillState.killCooldownStart.AddSeconds(8);

@@ -23,6 +23,6 @@ namespace TownOfImpostors.Roles
         /// Hash mixes both components, so instances equal under Equals always hash the same.
         /// </summary>
         [DebuggerHidden] public override int GetHashCode() => (316527651 + System.Collections.Generic.EqualityComparer<TValue>.Default.GetHashCode(storedValue)) * -1521134295 + System.Collections.Generic.EqualityComparer<TOrder>.Default.GetHashCode(storedOrder);
-        [DebuggerHidden] public override string ToString() => string.Format(null, "{{ value = {0}, order = {1} }}", new object[] { (object)storedValue?.ToString(), (object)storedOrder?.ToString() });
+        [DebuggerHidden] public override string ToString() => string.Format(null, "{{ value = {0}, order = {1} }}", new object[] { storedValue?.ToString(), storedOrder?.ToString() });
     }
 }

@@ -184,7 +184,7 @@ namespace TownOfImpostors.Tasks
                         HudManagerPatches._HudManager.KillButton.SetTarget(null);
                 }
             }
-            else if ((HudManagerPatches._HudManager.KillButton.CurrentTarget != null) && HudManagerPatches._HudManager.KillButton.CurrentTarget.PlayerId >= 200)
+            else if ((HudManagerPatches._HudManager.KillButton.CurrentTarget != null) && HudManagerPatches._HudManager.KillButton.CurrentTarget.PlayerId >= m_DecoyIdOffset)
             {
                 HudManagerPatches._HudManager.KillButton.SetTarget(null);
             }
@@ -379,8 +379,7 @@ namespace TownOfImpostors.Tasks
             {
                 Vector2 origin = refPlayer.transform.position;
                 Vector2 toTarget = new Vector2(targetPlayer.transform.position.x, targetPlayer.transform.position.y) - origin;
-                float magnitude = toTarget.magnitude;
-                return IEPBCHBGDOA.HKFKKEKGLHF(origin, toTarget.normalized, magnitude, Helpers.ShipAndObjectsLayerMask);
+                return IEPBCHBGDOA.HKFKKEKGLHF(origin, toTarget.normalized, toTarget.magnitude, Helpers.ShipAndObjectsLayerMask);
             }
             return false;
         }

@@ -231,7 +231,7 @@ namespace TownOfImpostors.Tasks
 
                     // Hearts are added only for a lover, only when the first lover group holds
                     // exactly two members, and only once per meeting.
-                    if (!m_LoverHeartsAdded && RoleRegistry.IsLover(PlayerControl.LocalPlayer.PlayerId) && RoleRegistry.m_Modifiers[0].playerIds.Count == 2) AddLoverHearts(__instance);
+                    if (!m_LoverHeartsAdded && RoleRegistry.IsLover(PlayerControl.LocalPlayer.PlayerId) && RoleRegistry.m_Modifiers[ModifierId.Lover].playerIds.Count == 2) AddLoverHearts(__instance);
 
                     // This must come last: it changes the name text that every scan above matches
                     // against.

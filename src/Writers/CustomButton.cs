@@ -135,8 +135,7 @@ namespace TownOfImpostors.Writers
             this.m_KillButton.renderer.sprite = this._ButtonSprite;
             this.m_KillButton.TimerText.scale = 0.7f;
             this.m_KillButton.TimerText.transform.localPosition += new Vector3(0, -0.13f, 0); 
-            TextRenderer textRendererPrefab = GameObject.Find("PingTracker").GetComponent<TextRenderer>();
-            this.hotkeyLabel = Object.Instantiate(textRendererPrefab, m_KillButton.transform);
+            this.hotkeyLabel = Object.Instantiate(GameObject.Find("PingTracker").GetComponent<TextRenderer>(), m_KillButton.transform);
             // The ping tracker components are removed so they don't overwrite the text or move the
             // label.
             Object.Destroy(hotkeyLabel.GetComponent<PingTracker>());

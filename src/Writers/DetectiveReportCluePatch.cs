@@ -22,8 +22,7 @@ namespace TownOfImpostors.Writers
             if (RoleRegistry.IsDetective(__instance.PlayerId) && __instance.PlayerId == PlayerControl.LocalPlayer.PlayerId
                 && playerInfo != null && DetectiveClues.deadPlayers.ContainsKey(playerInfo.GetPlayerId()))
             {
-                string message = DetectiveClues.GetReportMessage(DetectiveClues.deadPlayers[playerInfo.GetPlayerId()]);
-                if (HudManagerPatches._HudManager != null) HudManagerPatches._HudManager.Chat.AddChat(PlayerControl.LocalPlayer, message);
+                if (HudManagerPatches._HudManager != null) HudManagerPatches._HudManager.Chat.AddChat(PlayerControl.LocalPlayer, DetectiveClues.GetReportMessage(DetectiveClues.deadPlayers[playerInfo.GetPlayerId()]));
             }
         }
     }
