@@ -116,7 +116,7 @@ namespace TownOfImpostors.Classes
                 {
                     __instance.WinText.Text = "恋人胜利";
                     // The Lovers colour comes from m_Modifiers, keyed by ModifierId, not
-                    // from candidate.
+                    // from roles.
                     __instance.WinText.Color = RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover]._Color;
                     __instance.BackgroundBar.material.color = RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover]._Color;
                 }

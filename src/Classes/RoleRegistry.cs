@@ -63,7 +63,7 @@ namespace TownOfImpostors.Classes
         public static Dictionary<TownOfImpostors.Consumers.ModifierId, ModifierEntry> m_Modifiers = new Dictionary<TownOfImpostors.Consumers.ModifierId, ModifierEntry>();
 
         /// <summary>
-        /// Crewmate and Impostor are never added to candidate. They serve as display defaults only.
+        /// Crewmate and Impostor are never added to roles. They serve as display defaults only.
         /// </summary>
         public static RoleInfo _CrewmateInfo = new RoleInfo
         {

@@ -14,7 +14,7 @@ namespace TownOfImpostors.Configurations
 {
     /// <summary>
     /// Lobby settings buttons and the meeting-independent state they need. Every button made here
-    /// goes into advisor so DestroyLobbyButtons can remove them all together.
+    /// goes into lobbyButtons so DestroyLobbyButtons can remove them all together.
     /// </summary>
     [HarmonyPatch]
     public static class LobbySettingsButtons
@@ -217,7 +217,7 @@ namespace TownOfImpostors.Configurations
         }
 
         /// <summary>
-        /// Destroys every button in advisor and empties the list, so the next lobby start can
+        /// Destroys every button in lobbyButtons and empties the list, so the next lobby start can
         /// create a fresh set.
         /// </summary>
         public static void DestroyLobbyButtons()
@@ -277,7 +277,7 @@ namespace TownOfImpostors.Configurations
         {
             /// <summary>
             /// Creates the buttons first and computes the page count afterwards. The reset button
-            /// exists only for the host, so importer stays null for other players.
+            /// exists only for the host, so resetButtonRenderer stays null for other players.
             /// </summary>
             public static void Postfix()
             {

@@ -157,7 +157,7 @@ namespace TownOfImpostors.Models
 
         public static void CheckDousedPlayers()
         {
-            // Ends true only when every living player other than the local one is already in map.
+            // Ends true only when every living player other than the local one is already in dousedPlayers.
             _AllDoused = true; //Assume dousing range is true, unless proven wrong below
             for (int i = 0; i < PlayerControl.AllPlayerControls.Count; i++)
             {
@@ -246,7 +246,7 @@ namespace TownOfImpostors.Models
 
                     iconPosition.Alignment = AspectPosition.FMKHPBKCONH.BottomLeft;
                     // Icons fill a grid five to a row, 0.2 apart across and 0.25 apart up. The new
-                    // icon takes index map.Count, so with 7 icons already it lands at column 2,
+                    // icon takes index dousedPlayers.Count, so with 7 icons already it lands at column 2,
                     // row 1: (0.65, 1.55).
                     iconPosition.DistanceFromEdge = new Vector3(0.25f + 0.2f * (dousedPlayers.Count % 5), 1.3f + 0.25f * (dousedPlayers.Count / 5), 0);
                     iconPosition.AdjustPosition();

@@ -8,7 +8,7 @@ using InnerNet;
 namespace TownOfImpostors.Properties
 {
     /// <summary>
-    /// exception keeps each player's original look by player id. _DisguisedAs maps each player id to an
+    /// originalLooks keeps each player's original look by player id. _DisguisedAs maps each player id to an
     /// id, and ResetCurrentDisguises sets every value back to its own key.
     /// </summary>
     public static class DisguiseState

@@ -188,7 +188,7 @@ namespace TownOfImpostors.Properties
 				}
 			}
 
-			// Starts the fade. pool counts down from m_FadeDuration in seconds, so the default of 1
+			// Starts the fade. fadeTimeLeft counts down from m_FadeDuration in seconds, so the default of 1
 			// gives about a one-second fade.
 			fadeTimeLeft = m_FadeDuration;
 		}
@@ -237,8 +237,8 @@ namespace TownOfImpostors.Properties
 				{
 					if (decoys[i] != null && decoys[i].m_BodyRenderer != null && decoys[i].m_BodyRenderer.material != null)
 					{
-						// Colours slide from the decoy's own towards the grey as pool falls; at
-						// pool 0.25 they are 75% grey.
+						// Colours slide from the decoy's own towards the grey as fadeTimeLeft falls; at
+						// fadeTimeLeft 0.25 they are 75% grey.
 						decoys[i].m_BodyRenderer.material.SetColor("_BackColor", Color.Lerp(GameValues.GetShadowColors()[decoys[i].m_DecoyPlayer.GetColorId()], _AnonymousGrey, 1 - fadeTimeLeft));
 						decoys[i].m_BodyRenderer.material.SetColor("_BodyColor", Color.Lerp(GameValues.GetPlayerColors()[decoys[i].m_DecoyPlayer.GetColorId()], _AnonymousGrey, 1 - fadeTimeLeft));
 					}
@@ -264,7 +264,7 @@ namespace TownOfImpostors.Properties
 
 				for (int i = 0; i < PlayerControl.AllPlayerControls.Count; i++)
 				{
-					// Name length shrinks with the fade: pool 1 gives 7 random characters, pool
+					// Name length shrinks with the fade: fadeTimeLeft 1 gives 7 random characters, fadeTimeLeft
 					// 0.5 gives 3, and below about 0.14 the name is empty. New characters are
 					// drawn every frame, so the text flickers.
 					int nameLength = (int)(fadeTimeLeft * 7f);
@@ -346,7 +346,7 @@ namespace TownOfImpostors.Properties
 				{
 					if (_FadeRenderers[i] != null && _FadeRenderers[i].material != null)
 					{
-						// Reverse of the hide fade: alpha and colours move back as 1 - pool rises
+						// Reverse of the hide fade: alpha and colours move back as 1 - fadeTimeLeft rises
 						// towards 1.
 						_FadeRenderers[i].color = new Color(1f, 1f, 1f, (1 - fadeTimeLeft) / 1f);
 					}
@@ -407,7 +407,7 @@ namespace TownOfImpostors.Properties
 			}
 			else
 			{
-				// setter makes this block run once per fade-in; ResetEveryone or Reset clears it
+				// restoreDone makes this block run once per fade-in; ResetEveryone or Reset clears it
 				// again.
 				if (!restoreDone)
 				{

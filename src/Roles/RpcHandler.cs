@@ -47,7 +47,7 @@ namespace TownOfImpostors.Roles
             LoverPair.ResetAllInformation();
             if (RoleRegistry.m_Modifiers[ModifierId.Lover].playerIds.Count == 2)
             {
-                // First Player Entry is the listener
+                // First Player Entry is the firstLover
                 LoverPair.firstLover = Helpers.GetPlayerById(RoleRegistry.m_Modifiers[ModifierId.Lover].playerIds[0]);
                 // Second Player Entry is the player with the Code Image
                 LoverPair._SecondLover = Helpers.GetPlayerById(RoleRegistry.m_Modifiers[ModifierId.Lover].playerIds[1]);
@@ -83,7 +83,7 @@ namespace TownOfImpostors.Roles
             LoverPair.ResetAllInformation();
             if (RoleRegistry.m_Modifiers[ModifierId.Lover].playerIds.Count == 2)
             {
-                // First Player Entry is the listener
+                // First Player Entry is the firstLover
                 LoverPair.firstLover = Helpers.GetPlayerById(RoleRegistry.m_Modifiers[ModifierId.Lover].playerIds[0]);
                 // Second Player Entry is the player with the Code Image
                 LoverPair._SecondLover = Helpers.GetPlayerById(RoleRegistry.m_Modifiers[ModifierId.Lover].playerIds[1]);
