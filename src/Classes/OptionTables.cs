@@ -56,8 +56,9 @@ namespace TownOfImpostors.Classes
         }
 
         /// <summary>
-        /// Built when OptionTables is first used. It reads RoleRegistry.m_Modifiers[Consumers.ModifierId.Lover], so that entry
-        /// must already exist at that point, or type initialization fails.
+        /// Built when OptionTables is first used. It reads the Lovers entry of
+        /// RoleRegistry.m_Modifiers, so that entry must already exist at that point, or type
+        /// initialization fails.
         /// </summary>
         public static ModifierInfo[] _Modifiers = new[]
         {
